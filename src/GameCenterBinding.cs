@@ -1,0 +1,104 @@
+using UnityEngine;
+using System;
+using System.Runtime.CompilerServices;
+using System.Collections.Generic;
+
+
+#region GameCenterBinding
+/// <summary>
+/// Every method here has an empty body, so achievements and scores are not sent anywhere.
+/// </summary>
+public static class GameCenterBinding
+{
+	public static void showAchievements ()
+	{
+	}
+	
+	
+	public static void reportAchievement (string s, float f)
+	{
+	}
+	
+	
+	public static void showCompletionBannerForAchievements ()
+	{
+	}
+
+
+	public static void reportScore (long l, string s )
+		{
+	}
+	
+	
+	public static void resetAchievements ()
+	{
+	}
+
+
+	public static void authenticateLocalPlayer ()
+	{
+	}
+
+	/// <summary>
+	/// Always reports an authenticated player, so callers always take their signed-in branch.
+	/// </summary>
+	public static bool isPlayerAuthenticated ()
+	{
+        return true;
+	}
+	
+	public static string playerIdentifier ()
+	{
+        return string.Empty;
+	}
+}
+#endregion
+
+/// <summary>
+/// Nothing in this class raises achievementsLoaded.
+/// </summary>
+public static class GameCenterManager
+{
+    #region Events
+
+    public static event Action<List<GameCenterAchievement>> achievementsLoaded;
+        #endregion
+}
+
+
+#region GameCenterAchievement
+public class GameCenterAchievement {
+	public string identifier; // a-zA-Z0-9_
+	public float percentComplete; // 0-100
+}
+
+#endregion
+
+
+
+#region GameCenterMultiplayerManager
+/// <summary>
+/// These events are declared, but nothing in this class invokes them, and authenticateLocalPlayer
+/// does nothing.
+/// </summary>
+public static class GameCenterMultiplayerManager
+{
+	#region Events
+	
+	// Fired off when a player connects to a match. Passes in the player alias
+	public static event Action<string> playerConnected;
+	
+	// Fired off when a player disconnects from a match. Passes in the player alias
+	public static event Action<string> playerDisconnected;
+
+	public static event Action<int> matchmakerFoundMatch;
+	public static event Action matchmakerCancelled;
+	public static event Action<string> matchmakerFailedEvent;
+
+	#endregion
+
+    public static void authenticateLocalPlayer()
+    {
+    }
+}
+#endregion
