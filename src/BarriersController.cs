@@ -24,7 +24,7 @@ public class BarriersController : MonoBehaviour
         {
             if(isDestroyableObject)
             {
-                if(player.currEngineState == PlayerController.EngineState.ENGINE_ON)
+                if(player.currEngineState != ENGINE_STATE.DEFAULT)
                 {
                     audio.clip = SFXclips[1];
                 }
@@ -47,7 +47,7 @@ public class BarriersController : MonoBehaviour
             OnDamage();
 
             // Only the local player's hits count toward missions.
-            if (player.playerType == PlayerType.PLAYER)
+            if (player.playerType == CHARACTER_TYPE.PLAYER)
             {
                 switch (gameObject.layer)
                 {

@@ -78,8 +78,8 @@ public class GameCenterAchievement {
 
 #region GameCenterMultiplayerManager
 /// <summary>
-/// These events are declared, but nothing in this class invokes them, and authenticateLocalPlayer
-/// does nothing.
+/// The match service's host raises these events through the raise methods below, and
+/// authenticateLocalPlayer does nothing.
 /// </summary>
 public static class GameCenterMultiplayerManager
 {
@@ -100,5 +100,11 @@ public static class GameCenterMultiplayerManager
     public static void authenticateLocalPlayer()
     {
     }
+
+    public static void raisePlayerConnected(string player) { if (playerConnected != null) playerConnected(player); }
+    public static void raisePlayerDisconnected(string player) { if (playerDisconnected != null) playerDisconnected(player); }
+    public static void raiseMatchmakerFoundMatch(int playerCount) { if (matchmakerFoundMatch != null) matchmakerFoundMatch(playerCount); }
+    public static void raiseMatchmakerCancelled() { if (matchmakerCancelled != null) matchmakerCancelled(); }
+    public static void raiseMatchmakerFailed(string error) { if (matchmakerFailedEvent != null) matchmakerFailedEvent(error); }
 }
 #endregion

@@ -414,7 +414,7 @@ public class GameMenu_Controller : MonoBehaviour
         GC_Ahievments.me.SaveAchievmentsProgress();
         LevelStartupCounter.me.MuteAllPlayersSFX(true);
         PanelPause.SetActiveRecursively(true);
-        PanelPause.BroadcastMessage("PlayTweenAnimation", true, SendMessageOptions.DontRequireReceiver);
+        PanelPause.BroadcastMessage("Play", true, SendMessageOptions.DontRequireReceiver);
         if (debugBtns)
         {
             debugBtns.SetActiveRecursively(isDebug);
@@ -435,7 +435,7 @@ public class GameMenu_Controller : MonoBehaviour
     void HidePause()
     {
         isPause = false;
-        PanelPause.BroadcastMessage("PlayTweenAnimation", false, SendMessageOptions.DontRequireReceiver);
+        PanelPause.BroadcastMessage("Play", false, SendMessageOptions.DontRequireReceiver);
         if (!isMultiplayer)
         {
             PauseReadyGo();
@@ -1144,7 +1144,7 @@ public class GameMenu_Controller : MonoBehaviour
             // bought animal is now beaten on this continent.
             if ((LevelStartupCounter.me.players.Count <= 2) && (SavesController.me.animals[unbeatedAnimal] == 1) && (unbeatedAnimal <= Storage.me.ContinentsAnimals[SavesController.me.currentContinent].y))
             {
-                ShowPopupUnlockAnimal(nextPlayingLevel - 1);
+                ShowPopupUnlockAnimal(unbeatedAnimal);
             }
             else
             {

@@ -41,7 +41,7 @@ public class ItemCarController : MonoBehaviour
     void OnPlayerIn(PlayerController player)
     {
         // Only the main player starts the car, and other racers crossing the line are ignored.
-        if (player.playerType==CHARACTER_TYPE.MAIN)
+        if (player.playerType==CHARACTER_TYPE.PLAYER)
         {
              isEnabled = true;
         }

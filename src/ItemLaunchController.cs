@@ -105,7 +105,7 @@ public class ItemLaunchController : MonoBehaviour
 
             targetPC = other.GetComponent<PlayerController>();
             // Only live targets that are not network racers count here.
-            if (targetPC.currHealthState == HEALTH_STATE.ALIVE && targetPC.playerType!=CHARACTER_TYPE.NETWORK)
+            if (targetPC.currHealthState == HEALTH_STATE.NORMAL && targetPC.playerType!=CHARACTER_TYPE.NETWORK)
             {
                 bool isActive=targetPC.HitFromChiken();
                 LevelStartupCounter.me.flyingObjs.Remove(this);

@@ -15,7 +15,7 @@ public class ItemMoleController : MonoBehaviour
     void OnPlayerIn(PlayerController player)
     {
         // Only the main player triggers one randomly chosen mole animation.
-        if (player.playerType==CHARACTER_TYPE.MAIN)
+        if (player.playerType==CHARACTER_TYPE.PLAYER)
         {
            animations[ Random.Range(0, animations.Length)].LoadAnimation(); 
         }

@@ -84,6 +84,7 @@ public class MainMenu_Controller : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
         curContinent = SavesController.me.currentContinent;
+        nextContinent = curContinent;
         // The current animal always follows the continent, so it is restored from that continent's
         // last pick.
         SavesController.me.currentAnimal = SavesController.me.lastAnimal[curContinent];
@@ -257,6 +258,8 @@ public class MainMenu_Controller : MonoBehaviour {
     }
 
     void StartLevel() {
+        // A level picked on another open continent is played there.
+        SwitchContinent();
         MenuLoading.me.ShowLoading();
         SoundController.me.audioFade(0, 0, 2f);
         // The level is saved before loading so the game scene can read it from SavesController.
@@ -388,9 +391,13 @@ public class MainMenu_Controller : MonoBehaviour {
     }
 
     public void ShowErrorPopup(string mainText,string err){
+        Error_label_Main.text = mainText;
+        Error_label.text = err;
+        Popup_Error.SetActiveRecursively(true);
     }
 
     void HideErrorPopup() {
+        Popup_Error.SetActiveRecursively(false);
     }
 
     void PostToFacebook(){

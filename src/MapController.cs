@@ -214,10 +214,26 @@ public class MapController : MonoBehaviour{
 
 	}
 
+	/// <summary>
+	/// Zoomed out, an open continent's garage button shows; it sends HideMapGarage to the menu.
+	/// </summary>
 	void ShowGarages() {
+		for (int i = 0; i < GarageBtns.Length; i++) {
+			GarageBtns[i].SetActiveRecursively(SavesController.me.continents[i] == 1);
+		}
 	}
 
+    /// <summary>
+    /// Each continent shows one look: opened for cont, the one in view (so prev loses it), unlocked
+    /// for the other open ones, locked for the rest.
+    /// </summary>
     void ShowContinentStuff(int cont, int prev) {
+        for (int i = 0; i < OpenedContinents.Length; i++) {
+            bool open = SavesController.me.continents[i] == 1;
+            OpenedContinents[i].SetActiveRecursively(open && i == cont);
+            UnlockedContinents[i].SetActiveRecursively(open && i != cont);
+            LockedContinents[i].SetActiveRecursively(!open);
+        }
     }
 
     public void ShowMap() {

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Holds two store product identifiers; the payment and enable hooks have no body.
+/// Holds two store product identifiers; a coin pack is asked of the app store, and a paid answer
+/// adds the pack's fruit.
 /// </summary>
 public class MarketController : MonoBehaviour {
 
@@ -18,12 +19,25 @@ public class MarketController : MonoBehaviour {
 	}
 
 	private void OnEnable() {
+		AppStoreBinding.purchaseFinished += purchaseFinished;
 	}
 	
 	private void OnDisable() {
+		AppStoreBinding.purchaseFinished -= purchaseFinished;
 	}
 
 	public void PayForThis(int index){
+		AppStoreBinding.purchaseProduct(identifiers[index]);
+	}
+
+	private void purchaseFinished(string productId, bool paid) {
+		if (!paid) {
+			Debug.Log("Purchase not paid: " + productId);
+			return;
+		}
+		SavesController.me.fruitsCount += Storage.me.MarketItemsCoins[System.Array.IndexOf(identifiers, productId)].price;
+		SavesController.me.SaveSettings();
+		MenuMarket.me.UpdateLabels();
 	}
 	
 }

@@ -204,6 +204,7 @@ public class MenuMissions : MonoBehaviour
 	public void FinishS()
 	{
 		curExp = SavesController.me.expCount;
+		InitCurrentExperience();
 		CompletedMissionsCount = 0;
 		CheckForCompleteMissions();
 		
@@ -310,12 +311,19 @@ public class MenuMissions : MonoBehaviour
 			
 				child.gameObject.active = false;
 			
+				mExpCoins[curGetCoins].SetCoin(true);
 				curGetCoins++;
 			
 				curExp ++;					
 			
 			SavesController.me.expCount = curExp;
 					GameMenu_Controller.me.UpdateExperience();
+				// A filled level stops here; HideLevelUpPopup's FinishS goes on with the coins left.
+				if(curGetCoins >= curCoins)
+				{
+					LevelUP();
+					yield break;
+				}
 			}
 			
 		

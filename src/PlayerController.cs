@@ -289,7 +289,7 @@ public class PlayerController : MonoBehaviour
                 cameraController.UpdateCamera(currAnchPos, _localPosition.y, currSpeed);
                 if (currAirState == AIR_STATE.GROUNDED)
                 {
-                    playerSound.ChangeTempo(0.5f + currSpeed * 0.3f * Time.deltaTime);
+                    playerSound.ChangeTempo(0.5f + currSpeed * 0.3f * Time.deltaTime, 0);
                 }
                 // Position and speed are sent to the network every 0.2 s, using the same speed
                 // that moves the anchor.
@@ -307,7 +307,7 @@ public class PlayerController : MonoBehaviour
                 UpdateDetectorNPC();
                 if (currAirState == AIR_STATE.GROUNDED)
                 {
-                    playerSound.ChangeTempo(0.5f + currSpeed * 0.3f * Time.deltaTime);
+                    playerSound.ChangeTempo(0.5f + currSpeed * 0.3f * Time.deltaTime, 0);
                 }
                 break;
 

@@ -26,7 +26,7 @@ public class PlayerGroundController : MonoBehaviour
 	private void OnTriggerEnter(Collider other)
 	{
 		BoxCollider cillider = (BoxCollider)other;
-		if (playerController.playerType == PlayerController.PLAYER_TYPE.Player)
+		if (playerController.playerType == CHARACTER_TYPE.PLAYER)
 		{
 			failedColliders.Add(other, true);
 		}
@@ -43,7 +43,7 @@ public class PlayerGroundController : MonoBehaviour
 
 	private void OnTriggerExit(Collider other)
 	{
-		if (playerController.playerType == PlayerController.PLAYER_TYPE.Player)
+		if (playerController.playerType == CHARACTER_TYPE.PLAYER)
 		{
 			if (failedColliders[other])
 			{
