@@ -158,10 +158,12 @@ public static class Commands
                     p.isLider ? " leader" : "", p.isFinish ? " finished" : ""));
     }
 
-    // On screen: it and everything above it active, and no panel above it slid out (a tween
-    // that moves it, resting at its start).
+    // On screen: it and everything above it active, not parked far aside (as the market parks its
+    // other tabs), and no panel above it slid out (a tween that moves it, resting at its start).
     static bool Visible(GameObject go)
     {
+        Vector3 p = go.transform.position;
+        if (Mathf.Abs(p.x) >= 1000 || Mathf.Abs(p.y) >= 1000) return false;
         for (Transform t = go.transform; t != null; t = t.parent)
         {
             if (!t.gameObject.active) return false;

@@ -22,9 +22,9 @@ public static class GameData
         s.Animals = new AnimalInfo[AnimalNames.Length];
         for (int i = 0; i < AnimalNames.Length; i++)
             s.Animals[i] = new AnimalInfo {
-                Name = AnimalNames[i], minSpeed = 10 + i * 0.5f, maxSpeed = 18 + i, acceleration = 3,
+                Name = AnimalNames[i], minSpeed = 9 + i * 0.5f, maxSpeed = 17 + i, acceleration = 3,
                 accelerationMin = 8, strong = 2 + i / 3, sound = new AudioClip("Run_" + AnimalNames[i], 1f),
-                MinDistance = -15, MaxDistance = 10, Intelligence = 0.5f,
+                MinDistance = -15, MaxDistance = 10, Intelligence = 0.95f - 0.05f * i,
                 riseDragCoefficient = 0.3f, descentDragCoefficient = 0.3f, minFPS = 12, maxFPS = 24,
                 // A jump rises and comes back below its start, so it lands.
                 JumpCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.35f, 1), new Keyframe(0.7f, 0), new Keyframe(1, -1)),

@@ -26,7 +26,7 @@ public static class Placeholders
         for (Type t = obj.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
             foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             {
-                if (f.IsNotSerialized || f.IsInitOnly || f.IsDefined(typeof(HideInInspector), false)) continue;
+                if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || f.IsDefined(typeof(HideInInspector), false)) continue;
                 if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) continue;
                 object v = f.GetValue(obj);
                 if (f.FieldType.IsArray)
@@ -54,7 +54,7 @@ public static class Placeholders
         if (typeof(UnityEngine.Object).IsAssignableFrom(t))
             return t.GetField("me", BindingFlags.Public | BindingFlags.Static) == null
                 && t.GetField("instance", BindingFlags.Public | BindingFlags.Static) == null;
-        return t.IsClass && t.IsSerializable && t.Namespace == null && t.Assembly == typeof(Storage).Assembly;
+        return t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && t.Namespace == null && t.Assembly == typeof(Storage).Assembly;
     }
 
     static object Make(Type t, string name, GameObject owner)

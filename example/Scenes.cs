@@ -113,7 +113,7 @@ public static class Scenes
             ba.AddClip("Catch+" + t, 24, 12, false);
         }
         foreach (string b in new[] { "Head", "Hair", "Body", "Hand_r_up", "Hand_r_low", "Hand_l_up", "Hand_l_low", "Leg_r_up", "Leg_r_low", "Leg_l_up", "Leg_l_low" })
-            ba.AddBone(b, "Character", b.ToLower().Replace("_r", "").Replace("_l", "") + "_0");
+            ba.AddBone(b, "Character", b.ToLower().Replace("_r_", "_").Replace("_l_", "_") + "_0");
         ba.AddBone("AnimalHead", "Animal", "head");
         Obj("Dust", go).AddComponent<ParticleSystem>();
         return ba;
@@ -132,7 +132,9 @@ public static class Scenes
         game.AddComponent<GC_Ahievments>().AchievmentItems = GameData.Achievements();
         game.AddComponent<MultiplayerController>();
         GameData.FillSounds(game.AddComponent<SoundController>());
-        game.AddComponent<AudioListener>();
+        // The listener sits on an object of its own: MuteAllSFX mutes the listener object's audio,
+        // which on this object would be SoundController's music channel.
+        Obj("AudioListener", game).AddComponent<AudioListener>();
         game.AddComponent<MarketController>();
         Placeholders.Fill(game);
 
@@ -189,21 +191,7 @@ public static class Scenes
         GameObject missionsBtn = Obj("PanelMissionsBtn", root.gameObject);
         Slide(missionsBtn, -560, -200);
 
-        MessageController messages = UI<MessageController>("MessageController", root.gameObject);
-        messages.Popups = new GameObject[4];
-        for (int i = 0; i < 4; i++) messages.Popups[i] = Obj("PopupMessage" + i, messages.gameObject);
-        messages.PopupMessage = Obj("PopupMessage", messages.gameObject);
-        messages.mLabel_Title = UI<UILabel>("mLabel_Title", messages.PopupMessage);
-        messages.mLabel_Text = UI<UILabel>("mLabel_Text", messages.PopupMessage);
-        messages.PopupCredits = Obj("PopupCredits", messages.gameObject);
-        messages.PopupMultiplayerInvite = Obj("PopupMultiplayerInvite", messages.gameObject);
-        foreach (Transform t in messages.transform) Hidden(t.gameObject);
-
-        VoteController vote = UI<VoteController>("VoteController", root.gameObject);
-        vote.PopupVote = Obj("PopupVote", vote.gameObject);
-        vote.label_votes = new[] { UI<UILabel>("label_votes0", vote.PopupVote), UI<UILabel>("label_votes1", vote.PopupVote) };
-        Hidden(vote.PopupVote);
-
+        Messages(root.gameObject);
         Loading(root.gameObject);
 
         // The map: PanelMap holds PanelMP (the map itself, MapController) and its level buttons.
@@ -221,6 +209,10 @@ public static class Scenes
         for (int i = 0; i < 5; i++) map.ContinentDir[i] = new MapController.SwipeDir { Left = i, Up = i, Right = i, Down = i };
         map.ContinentDir[0].Right = 1;
         map.ContinentDir[1].Left = 0;
+        // Where the map rests to show each continent, the same on every screen here.
+        map.ContinentsTargetsiPhone = new Transform[5];
+        for (int i = 0; i < 5; i++) map.ContinentsTargetsiPhone[i] = Obj("ContinentTarget" + i, panelMap, -600 * i).transform;
+        map.ContinentsTargetsiPhone5 = map.ContinentsTargetsiPad = map.ContinentsTargetsiPhone;
         map.GarageBtns = new GameObject[5];
         map.OpenedContinents = new GameObject[5];
         map.UnlockedContinents = new GameObject[5];
@@ -235,6 +227,10 @@ public static class Scenes
             b.ContinentID = l <= 6 ? 0 : 1;
             b.transform.localPosition = new Vector3(l * 60 - 400, 0, 0);
         }
+        // The older drag-and-snap map, shown by its own ShowMap message: it snaps to a continent.
+        GUI_Map dragMap = UI<GUI_Map>("PanelMapDrag", panelMap);
+        dragMap.Continents = new[] { Vector3.zero, new Vector3(-600, 0, 0) };
+        dragMap.corners = new Rect(-700, -100, 100, 100);
 
         // Popups open beside what was clicked; their parent is the popups panel.
         GameObject popups = Obj("AllPopups", root.gameObject);
@@ -263,6 +259,10 @@ public static class Scenes
         GameObject help = Obj("PanelHelp", root.gameObject);
         MenuHelp menuHelp = help.AddComponent<MenuHelp>();
         menuHelp.PanelMP = panelMP;
+        // The last step points at the first level's button.
+        menuHelp.PanelToLevel = Obj("PanelToLevel", help);
+        Obj("LevelPointer", menuHelp.PanelToLevel).AddComponent<MenuHelp_MapLevelPosition>().target = GameObject.Find("Level_1").transform;
+        Hidden(menuHelp.PanelToLevel);
 
         MainMenu_Controller menu = UI<MainMenu_Controller>("MainMenu_Controller", root.gameObject);
         menu.rootUI = root;
@@ -279,9 +279,12 @@ public static class Scenes
         menu.Continents = new GameObject[5];
         for (int c = 0; c < 5; c++) menu.Continents[c] = Obj("Continent_" + c, root.gameObject);
         menu.ShadowAnnimals = new UISprite[GameData.AnimalNames.Length];
+        menu.CharacterMenuPositions = new Transform[GameData.AnimalNames.Length];
         for (int i = 0; i < menu.ShadowAnnimals.Length; i++)
         {
             GameObject a = Obj("Animal_" + i, menu.Continents[i <= 5 ? 0 : 1], i * 80 - 400);
+            // The rider sits on the animal's back.
+            menu.CharacterMenuPositions[i] = Obj("Seat", a, 0, 40).transform;
             menu.ShadowAnnimals[i] = a.AddComponent<UISprite>();
             menu.ShadowAnnimals[i].spriteName = "animal_" + GameData.AnimalNames[i];
             MenuAnimalButton button = a.AddComponent<MenuAnimalButton>();
@@ -293,8 +296,18 @@ public static class Scenes
         rider.AddComponent<PlayerMagazine>();
         GameObject multi = Obj("MultiName", root.gameObject);
         menu.label_MultiName = UI<UILabel>("label_MultiName", multi);
+        UI<GUI_Btn_PostToFacebook>("BtnPostToFacebook", root.gameObject).facebook_message = 1;
+        menu.Popup_Error = Obj("PopupError", popups);
+        menu.Error_label_Main = UI<UILabel>("Error_label_Main", menu.Popup_Error);
+        menu.Error_label = UI<UILabel>("Error_label", menu.Popup_Error);
+        Hidden(menu.Popup_Error);
+        // The backdrop and the load time report.
+        UI<bgResizer>("Background", null);
+        UI<scene_loader>("scene_loader", null);
 
         Placeholders.Fill(root.gameObject);
+        // The fruit count's backdrop widens with the count.
+        UI<CollectBG_resizer>("CollectBG", menu.mLabel_Collect.transform.parent.gameObject).label_collect = menu.mLabel_Collect;
     }
 
     // The market panel with its four tabs: outfits, coin packs, animals and experience, upgrades.
@@ -312,7 +325,7 @@ public static class Scenes
             market.Tabs[i] = Obj("Tab" + i, m);
             market.Tables[i] = Obj("Table" + i, market.Tabs[i]).transform;
         }
-        foreach (int id in new[] { 1, 4, 7 })
+        for (int id = 0; id < 9; id++)
         {
             MenuMarket_Item item = UI<MenuMarket_Item>("Item_Outfit_" + id, market.Tables[0].gameObject);
             item.ItemId = id;
@@ -335,6 +348,9 @@ public static class Scenes
             up.Items = new[] { b * 3, b * 3 + 1, b * 3 + 2 };
             up.MainPanel = m;
         }
+        // The items move right on the wider screen.
+        foreach (Transform table in market.Tables)
+            foreach (Transform item in table) item.gameObject.AddComponent<Market_ItemsPositionOffset>().offset = new Vector3(50, 0, 0);
         return panel;
     }
 
@@ -383,6 +399,30 @@ public static class Scenes
         }
     }
 
+    // The message popups (MessageController) and the match's level vote (VoteController).
+    static void Messages(GameObject root)
+    {
+        MessageController messages = UI<MessageController>("MessageController", root);
+        messages.Popups = new GameObject[4];
+        string[] texts = { "no internet connection", "not enough fruit", "the match was lost", "choose a name to play with others" };
+        for (int i = 0; i < 4; i++)
+        {
+            messages.Popups[i] = Obj("PopupMessage" + i, messages.gameObject);
+            UI<UILabel>("mLabel_Message", messages.Popups[i]).text = texts[i];
+        }
+        messages.PopupMessage = Obj("PopupMessage", messages.gameObject);
+        messages.mLabel_Title = UI<UILabel>("mLabel_Title", messages.PopupMessage);
+        messages.mLabel_Text = UI<UILabel>("mLabel_Text", messages.PopupMessage);
+        messages.PopupCredits = Obj("PopupCredits", messages.gameObject);
+        messages.PopupMultiplayerInvite = Obj("PopupMultiplayerInvite", messages.gameObject);
+        foreach (Transform t in messages.transform) Hidden(t.gameObject);
+
+        VoteController vote = UI<VoteController>("VoteController", root);
+        vote.PopupVote = Obj("PopupVote", vote.gameObject);
+        vote.label_votes = new[] { UI<UILabel>("label_votes0", vote.PopupVote), UI<UILabel>("label_votes1", vote.PopupVote) };
+        Hidden(vote.PopupVote);
+    }
+
     // The loading overlay: it hides itself once set up and comes back with a hint.
     static void Loading(GameObject parent)
     {
@@ -417,6 +457,7 @@ public static class Scenes
         UIRoot root = UI<UIRoot>("UI Root", null);
         Camera cam = UI<Camera>("Camera", null);
         cam.transform.position = new Vector3(8, 4, -20);
+        UI<bgLevel>("Background", cam.gameObject); // the sky behind the race, fitted to the screen
         CameraJumpController jumpCam = cam.gameObject.AddComponent<CameraJumpController>();
         jumpCam.cameraOffset = new CameraOffset { OffsetMin = new Vector3(8, 4, -20), OffsetMax = new Vector3(12, 4, -26) };
         ControlsSwipe swipe = cam.gameObject.AddComponent<ControlsSwipe>();
@@ -433,20 +474,23 @@ public static class Scenes
         // HUD, pause, results and popups; the panels come first so their scripts wake before
         // GameMenu_Controller hides them.
         GameObject panelResult = Obj("PanelResult", root.gameObject);
-        Slide(panelResult, 0, -800);
+        Slide(panelResult, 0, multi ? 0 : -800); // a match shows its results in place, untweened
         Missions(panelResult, false);
         GameObject panelPause = Obj("PanelPause", root.gameObject);
-        panelPause.AddComponent<TweenPosition>();
+        TweenPosition pauseSlide = Slide(panelPause, 0, 800);
         Missions(panelPause, true);
         GameObject panelMarket = Market(root.gameObject, false);
         GameObject panelPopups = Obj("HudPopups", root.gameObject);
         Loading(root.gameObject);
+        Messages(root.gameObject);
 
         GameMenu_Controller menu = UI<GameMenu_Controller>("GameMenu_Controller", root.gameObject);
         menu.isMultiplayer = multi;
         menu.rootUI = root;
         menu.PanelResult = panelResult;
         menu.PanelPause = panelPause;
+        pauseSlide.eventReceiver = menu.gameObject;
+        pauseSlide.callWhenFinished = "HidePauseMenu";
         menu.PanelMarket = panelMarket;
         menu.PanelPopups = panelPopups;
         menu.BtnPause = Obj("BtnPause", root.gameObject);
@@ -515,8 +559,8 @@ public static class Scenes
 
         // The racers: the player and one rival, each a ground anchor with its body above it.
         PlayerController player = Racer("Player", CHARACTER_TYPE.PLAYER, 0, jumpCam, levelId);
-        PlayerController rival = Racer("Rival", CHARACTER_TYPE.NPC, 2, jumpCam, levelId);
-        rival.groundAnchour.position = new Vector3(-7, 0, 2);
+        // A match races the peers' clones instead of a rival.
+        if (!multi) Racer("Rival", CHARACTER_TYPE.NPC, 2, jumpCam, levelId).groundAnchour.position = new Vector3(-7, 0, 2);
         swipe._player = player;
 
         Track(help ? -320 : -20);

@@ -106,5 +106,7 @@ public static class GameCenterMultiplayerManager
     public static void raiseMatchmakerFoundMatch(int playerCount) { if (matchmakerFoundMatch != null) matchmakerFoundMatch(playerCount); }
     public static void raiseMatchmakerCancelled() { if (matchmakerCancelled != null) matchmakerCancelled(); }
     public static void raiseMatchmakerFailed(string error) { if (matchmakerFailedEvent != null) matchmakerFailedEvent(error); }
+    // A new launch of the app (Host.Reset): the last run's listeners are gone.
+    public static void resetHost() { playerConnected = playerDisconnected = null; matchmakerFoundMatch = null; matchmakerCancelled = null; matchmakerFailedEvent = null; }
 }
 #endregion

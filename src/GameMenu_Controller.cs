@@ -675,7 +675,7 @@ public class GameMenu_Controller : MonoBehaviour
                 }
                 else
                 {
-                    multiplayers[i].nameDark.text = i + ".-------";
+                    multiplayers[i].nameDark.text = (i + 1) + ".-------";
                     multiplayers[i].receTime.text = "0";
                     multiplayers[i].nameDark.gameObject.active = true;
                     multiplayers[i].nameLight.gameObject.active = false;

@@ -114,7 +114,7 @@ public class MultiplayerController : MonoBehaviour {
 		fclients.Sort(delegate(FNetworkClient first, FNetworkClient second) {
 			if(first.timeInRace == -1) return 1;
 			if(first.timeInRace == second.timeInRace) return 0;
-			return -1;	
+			return second.timeInRace == -1 ? -1 : first.timeInRace.CompareTo(second.timeInRace);
 		});
 
 		GameMenu_Controller.me.RefreshMultiplayerResults();

@@ -1,14 +1,19 @@
 // Stand-in for NGUI's tweens: a tween moves its value from `from` to `to` over `duration` seconds
-// of scaled time when played forward, and back when played in reverse.
+// of real time (it goes on while the game is paused) when played forward, and back when played in
+// reverse; when a play ends, the scene's eventReceiver gets the callWhenFinished message.
 using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour {
     public float duration = 1f;
     public float factor;    // 0 at from, 1 at to
+    public GameObject eventReceiver;
+    public string callWhenFinished;
     int direction;          // 1 forward, -1 reverse, 0 resting
+    float lastTime;
 
     public void Play(bool forward) {
         direction = forward ? 1 : -1;
+        lastTime = Time.realtimeSinceStartup;
         enabled = true;
     }
 
@@ -19,9 +24,13 @@ public abstract class UITweener : MonoBehaviour {
 
     void Update() {
         if (direction == 0) return;
-        factor = Mathf.Clamp(factor + direction * Time.deltaTime / duration, 0f, 1f);
+        factor = Mathf.Clamp(factor + direction * (Time.realtimeSinceStartup - lastTime) / duration, 0f, 1f);
+        lastTime = Time.realtimeSinceStartup;
         Sample(factor);
-        if (factor == 0f || factor == 1f) direction = 0;
+        if (factor != 0f && factor != 1f) return;
+        direction = 0;
+        if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
+            eventReceiver.SendMessage(callWhenFinished, this, SendMessageOptions.DontRequireReceiver);
     }
 
     protected abstract void Sample(float f);

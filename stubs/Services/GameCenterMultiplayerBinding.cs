@@ -18,6 +18,14 @@ public static class GameCenterMultiplayerBinding {
     public static int matchmakerMin, matchmakerMax;
     public static bool matchmakerShown;
 
+    // A new launch of the app (Host.Reset): no match, nothing sent yet.
+    public static void resetHost() {
+        peers.Clear();
+        outbox.Clear();
+        matchmakerMin = matchmakerMax = 0;
+        matchmakerShown = false;
+    }
+
     public static string[] getAllConnectedPlayerIds() {
         return peers.ToArray();
     }

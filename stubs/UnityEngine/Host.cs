@@ -42,6 +42,8 @@ namespace UnityEngine
 			SetScreen(960, 640);
 			Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 			Random.rng = new System.Random(1);
+			GameCenterMultiplayerBinding.resetHost();
+			GameCenterMultiplayerManager.resetHost();
 		}
 
 		// Runs whole frames of `frame` seconds until `seconds` have passed.
@@ -88,6 +90,14 @@ namespace UnityEngine
 		public static void SetMouse(float x, float y)
 		{
 			Input.mousePosition = new Vector3(x, y, 0f);
+		}
+
+		// The app goes to the background (true) or comes back (false): OnApplicationPause to the
+		// scripts of every active object, as the engine sends it.
+		public static void ApplicationPause(bool paused)
+		{
+			foreach (GameObject go in Engine.objects.ToArray())
+				if (go.activeFlag && go.inScene) Engine.Send(go, "OnApplicationPause", paused);
 		}
 
 		// The left button.
