@@ -563,7 +563,7 @@ public static class Scenes
         if (!multi) Racer("Rival", CHARACTER_TYPE.NPC, 2, jumpCam, levelId).groundAnchour.position = new Vector3(-7, 0, 2);
         swipe._player = player;
 
-        Track(help ? -320 : -20);
+        Track(help ? -320 : -20, level.StartsWith("continent_1"));
         if (help) Help(player, swipeHelp, root);
 
         foreach (GameObject go in new[] { root.gameObject, cam.gameObject, counter.gameObject })
@@ -634,7 +634,7 @@ public static class Scenes
 
     // The track: ground, the controls' start line, fruit, one bonus of each kind, a fence, a hay
     // stack to boost through, a hole, the chicken mini-game and the finish.
-    static void Track(float from)
+    static void Track(float from, bool wilds = false)
     {
         GameObject ground = Obj("Ground", null, (from + Finish + 60) / 2, -1.5f);
         ground.layer = 13;
@@ -643,19 +643,57 @@ public static class Scenes
         for (int i = 0; i < 6; i++) Item("Fruit", 15 + 4 * i, 0.5f, new Vector3(1, 1, 20), 18);
         string[] bonus = { "Untagged", "DBL", "CHP", "AMJ" };
         for (int i = 0; i < 4; i++) Item("Bonus_" + bonus[i], 45 + 10 * i, 0.5f, new Vector3(1, 1, 20), 12, bonus[i]).AddComponent<MeshRenderer>();
+        // Two more fruit past the double-fruit bonus, where each counts two.
+        for (int i = 0; i < 2; i++) Item("Fruit", 80 + 4 * i, 0.5f, new Vector3(1, 1, 20), 18);
         Barrier("Fence", 90, 1.5f, 17, "Fence");
         Barrier("Hay", 110, 2, 11);
         Item("Hole", 130, 0.5f, new Vector3(2, 1, 20), 24).AddComponent<HoleMiniController>();
-        GameObject game = Obj("Minigame_Chicken", null, 150);
-        MinigameEventController line = Item("ChickenLine", -5, 5, new Vector3(1, 10, 20), 14, "MGRoot", game).AddComponent<MinigameEventController>();
-        GameObject chicken = Item("Chicken", 5, 1, new Vector3(6, 4, 20), 0, "Untagged", game);
-        ItemChikenController cc = chicken.AddComponent<ItemChikenController>();
-        cc.eventer = line;
-        cc.endAnchour = new Vector3(Finish - 10, 0, 0);
-        cc.animator = Sprite(chicken);
+        // The second continent has its wilds where the first has the chicken.
+        GameObject game = wilds ? Wilds() : Obj("Minigame_Chicken", null, 150);
+        if (!wilds)
+        {
+            MinigameEventController line = Item("ChickenLine", -5, 5, new Vector3(1, 10, 20), 14, "MGRoot", game).AddComponent<MinigameEventController>();
+            GameObject chicken = Item("Chicken", 5, 1, new Vector3(6, 4, 20), 0, "Untagged", game);
+            ItemChikenController cc = chicken.AddComponent<ItemChikenController>();
+            cc.eventer = line;
+            cc.endAnchour = new Vector3(Finish - 10, 0, 0);
+            cc.animator = Sprite(chicken);
+        }
         Item("Finish", Finish, 5, new Vector3(1, 10, 20), 20);
         foreach (GameObject go in new[] { ground, game })
             Placeholders.Fill(go);
+    }
+
+    // The wilds: a mole to catch (its line shows one), a bird flying at whoever crosses its line, a
+    // car that drives at the player who crosses its own and a crocodile that eats a racer on the
+    // ground between its lines.
+    static GameObject Wilds()
+    {
+        GameObject wild = Obj("Wilds");
+        Func<string, float, MinigameEventController> line = (name, x) =>
+            Item(name, x, 5, new Vector3(1, 10, 20), 14, "MGRoot", wild).AddComponent<MinigameEventController>();
+        ItemMoleController moles = Obj("Moles", wild, 140).AddComponent<ItemMoleController>();
+        moles.eventer = line("MoleLine", 140);
+        GameObject mole = Item("Mole", 148, 1, new Vector3(6, 4, 20), 0, "Untagged", wild);
+        MoleMiniController mm = mole.AddComponent<MoleMiniController>();
+        moles.animations = new[] { mm.animator = Sprite(mole) };
+        GameObject bird = Item("Bird", 175, 2.5f, new Vector3(1, 1, 20), 0, "Untagged", wild);
+        bird.AddComponent<MeshRenderer>();
+        ItemBirdController bc = bird.AddComponent<ItemBirdController>();
+        bc.eventer = line("BirdLine", 150);
+        bc.currSpeed = 20;
+        // The pond's mouth is above the racers' ground colliders: only a body on the ground meets it.
+        CrocodileMiniController croc = Item("Pond", 191, 3, new Vector3(2, 2, 20), 0, "Untagged", wild).AddComponent<CrocodileMiniController>();
+        croc.enterController = line("PondIn", 186);
+        croc.exitController = line("PondOut", 196);
+        croc.crocodile = Obj("Crocodile", croc.gameObject).transform;
+        BarriersController car = Barrier("Car", 182, 1.5f, 17, "Car");
+        car.transform.parent = wild.transform;
+        ItemCarController ic = car.gameObject.AddComponent<ItemCarController>();
+        ic.eventer = line("CarLine", 165);
+        ic.currSpeed = 5;
+        ic.wheels = new[] { Obj("Wheel", car.gameObject).transform, Obj("Wheel", car.gameObject).transform };
+        return wild;
     }
 
     // The first level's tutorial: the player starts 300 back and meets a hint before a fence and

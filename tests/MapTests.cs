@@ -84,6 +84,7 @@ public class MapTests
 	{
 		MapWithTwoContinents();
 		string shown = TestGame.Type("drag 300 300 600 300", "wait 1.1", "click Level_7", "send MainMenu_Controller HideMap", "wait 1.5", "show");
+		Assert.False(MapController.me.enabled);
 		Assert.Equal(1, SavesController.me.currentContinent);
 		Assert.Equal(6, SavesController.me.currentAnimal);
 		Assert.Contains("sprite Animal_6: animal_big turtle\n", shown.Replace("\r", ""));

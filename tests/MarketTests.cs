@@ -62,6 +62,7 @@ public class MarketTests
 		Assert.Equal(5, SavesController.me.expCount);
 		Assert.Contains("label PopupMessage.mLabel_Text: you've got 5 experience coin", shown);
 		Assert.Equal(1300, SavesController.me.fruitsCount);
+		Assert.DoesNotContain("Item_Outfit", shown); // the outfits' tab is put aside
 
 		// Nitro: 3 s now, then 4 s for 100, then 5 s for 200, the last tier.
 		shown = TestGame.Type("send Market ChangeTab 3", "show");
@@ -121,7 +122,7 @@ public class MarketTests
 	// Rules.
 
 	[Fact]
-	public void UpgradeOffersFollowTheSavedBonusAndTheRiderSaveNeedsAllThreeParts()
+	public void UpgradeOffersFollowTheSavedBonus()
 	{
 		// A saved 15 s shield is tier 2: tier 3 is offered; an amount of no tier offers tier 2.
 		TestGame.Start();
@@ -130,9 +131,13 @@ public class MarketTests
 		Assert.Contains("label Item_Upgrade_2.mLabel_ItemNameDark: shield 3", shown);
 		Assert.Contains("label Item_Upgrade_1.mLabel_ItemNameDark: double fruit 2", shown);
 		Assert.Contains("label Item_Upgrade_0.mLabel_ItemNameLight: nitro 3", shown);
+	}
 
-		// Two outfits worn: saved as three lists and worn again on the next launch.
-		TestGame.Type("send Item_Outfit_1 EquipItem", "send Item_Outfit_7 EquipItem");
+	[Fact]
+	public void WornOutfitsAreSavedAsThreeListsAndAPartialSaveIsIgnored()
+	{
+		OpenMarket(250);
+		TestGame.Type("send Item_Outfit_1 PurchaseItem", "send Item_Outfit_1 EquipItem", "send Item_Outfit_7 PurchaseItem", "send Item_Outfit_7 EquipItem");
 		string bones = PlayerPrefs.GetString("wear_bones"), textures = PlayerPrefs.GetString("wear_textures");
 		Assert.Contains("Hair", bones);
 		Assert.Contains("leg_low_1", textures);

@@ -47,6 +47,8 @@ public class ProgressTests
 			string results = TestGame.Type("send GameMenu_Controller HidePause", "wait 30", "show");
 			Assert.Contains("label PopupLevelUp.mLabel_LevelUpName: stable hand", results);
 			Assert.Equal(5, SavesController.me.expCount);
+			Assert.True(Active("PanelResult", "ExpCoin6")); // the new rank's bar: 7 coins to fill
+			Assert.False(Active("PanelResult", "ExpCoin7"));
 			string next = TestGame.Type("send GameMenu_Controller HideLevelUpPopup", "wait 5", "show");
 			Assert.Contains("label PanelResult.mLabels0: beat the sheep on the pig", next);
 			Assert.Contains("label PanelResult.mLabels1: collect 20 fruit", next);

@@ -79,8 +79,6 @@ namespace UnityEngine
 			get { return states.FirstOrDefault(s => s.name == name); }
 		}
 
-		public bool isPlaying { get { return states.Any(s => s.enabled); } }
-
 		public bool Play()
 		{
 			return states.Count > 0 && Play(states[0].name);

@@ -17,8 +17,6 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public Transform transform;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -39,8 +37,6 @@ namespace UnityEngine
 				else Engine.Deactivated(this);
 			}
 		}
-
-		public bool activeSelf { get { return activeFlag; } }
 
 		public void SetActive(bool value)
 		{
@@ -124,11 +120,6 @@ namespace UnityEngine
 				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
 		}
 
-		public void BroadcastMessage(string methodName, SendMessageOptions options)
-		{
-			BroadcastMessage(methodName, null, options);
-		}
-
 		bool Broadcast(string methodName, object parameter)
 		{
 			if (!activeFlag) return false;
@@ -171,16 +162,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName, SendMessageOptions options)
 		{
 			gameObject.SendMessage(methodName, null, options);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			gameObject.BroadcastMessage(methodName, parameter, options);
-		}
-
-		public void BroadcastMessage(string methodName, SendMessageOptions options)
-		{
-			gameObject.BroadcastMessage(methodName, null, options);
 		}
 	}
 

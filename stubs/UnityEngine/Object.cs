@@ -192,7 +192,6 @@ namespace UnityEngine
 
 	public class RequireComponent : Attribute
 	{
-		public RequireComponent(Type type) { }
 		public RequireComponent(Type type, Type type2) { }
 	}
 
