@@ -696,8 +696,9 @@ public static class Scenes
         return wild;
     }
 
-    // The first level's tutorial: the player starts 300 back and meets a hint before a fence and
-    // before a hay stack, then completes the tutorial and lets the rival go.
+    // The first level's tutorial: the player starts 300 back and meets a hint before a fence,
+    // before a hay stack, at a chicken, at the throw button and for a mega jump, then completes
+    // the tutorial and lets the rival go.
     static void Help(PlayerController player, ControlsSwipeHelp swipeHelp, UIRoot root)
     {
         GameHelpController help = UI<GameHelpController>("GameHelpController", root.gameObject);
@@ -725,8 +726,28 @@ public static class Scenes
         boost.Action = SWIPE.SwipeRight;
         boost.helpText = "swipe right to smash the hay";
         Barrier("Hay", -235, 2, 11).transform.parent = help.trigers.transform;
-        Item("Help_Complete", -215, 5, new Vector3(1, 10, 20), 0, "Untagged", help.trigers).AddComponent<GameHelp_Trigger_CompleteTutorial>();
-        Item("Help_End", -210, 5, new Vector3(1, 10, 20), 0, "Untagged", help.trigers).AddComponent<GameHelp_Trigger>().endTutorial = true;
+        // A chicken that runs beside the player from its line: a swipe down catches it; the
+        // detector after it points at the throw button.
+        GameObject game = Obj("Minigame_Chicken", help.trigers, -200);
+        MinigameEventController line = Item("ChickenLine", 0, 5, new Vector3(1, 10, 20), 14, "MGRoot", game).AddComponent<MinigameEventController>();
+        GameObject chicken = Item("Chicken", 2, 1, new Vector3(6, 4, 20), 0, "Untagged", game);
+        ItemChikenController cc = chicken.AddComponent<ItemChikenController>();
+        cc.eventer = line;
+        cc.endAnchour = new Vector3(-150, 0, 0);
+        cc.animator = Sprite(chicken);
+        GameHelp_Trigger catchHint = Item("Help_Catch", -199, 5, new Vector3(1, 10, 20), 0, "Untagged", help.trigers).AddComponent<GameHelp_Trigger>();
+        catchHint.Action = SWIPE.SwipeDown;
+        catchHint.helpText = "swipe down to catch the chicken";
+        catchHint.isChicken = true;
+        Item("Help_Throw", -180, 5, new Vector3(1, 10, 20), 0, "Untagged", help.trigers).AddComponent<GameHelp_Detector_Chicken>();
+        // A jump bonus, then a tap for a mega jump that the detector after it checks.
+        Item("Bonus_AMJ", -170, 0.5f, new Vector3(1, 1, 20), 12, "AMJ", help.trigers).AddComponent<MeshRenderer>();
+        GameHelp_Trigger megaJump = Item("Help_MegaJump", -160, 5, new Vector3(1, 10, 20), 0, "Untagged", help.trigers).AddComponent<GameHelp_Trigger>();
+        megaJump.Action = SWIPE.Tap;
+        megaJump.helpText = "tap for a mega jump";
+        Item("Help_MegaJumpDone", -155, 5, new Vector3(1, 10, 20), 0, "Untagged", help.trigers).AddComponent<GameHelp_Detector_MegaJump>();
+        Item("Help_Complete", -140, 5, new Vector3(1, 10, 20), 0, "Untagged", help.trigers).AddComponent<GameHelp_Trigger_CompleteTutorial>();
+        Item("Help_End", -135, 5, new Vector3(1, 10, 20), 0, "Untagged", help.trigers).AddComponent<GameHelp_Trigger>().endTutorial = true;
         Placeholders.Fill(help.trigers);
     }
 }

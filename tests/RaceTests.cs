@@ -38,6 +38,12 @@ public class RaceTests
 		for (float t = 0; t < limit && Player.currAnchPos.x < x; t += 1f / 30f) Host.Step(1f / 30f);
 	}
 
+	// Frames until the player is back on the ground.
+	static void Land()
+	{
+		for (int i = 0; i < 90 && Player.currAirState != AIR_STATE.GROUNDED; i++) Host.Step(1f / 30f);
+	}
+
 	[Fact]
 	public void CountdownStartsTheRaceAndTheStandingsFollowIt()
 	{
@@ -67,12 +73,6 @@ public class RaceTests
 		Assert.Equal(100, MissionsController.me.activeMissions.First(m => m.eventType == MISSION_EVENT_TYPE.RUN).alreadyCollected);
 		// The pig runs at its top speed less 3, which it keeps.
 		Assert.InRange(Player.speed, Storage.me.Animals[0].maxSpeed - 3, Storage.me.Animals[0].maxSpeed - 2.9f);
-	}
-
-	// Frames until the player is back on the ground.
-	static void Land()
-	{
-		for (int i = 0; i < 90 && Player.currAirState != AIR_STATE.GROUNDED; i++) Host.Step(1f / 30f);
 	}
 
 	[Fact]
@@ -105,7 +105,7 @@ public class RaceTests
 		Assert.True(Player.speed > speed * 1.5f);
 		// The nitro picked up on the way is fired with its button.
 		TestGame.Type("wait 0.3");
-		Assert.True(GameObject.Find("btn_Nitro") != null);
+		Assert.NotNull(GameObject.Find("btn_Nitro"));
 		TestGame.Type("send GameMenu_Controller StartNitro");
 		Assert.Equal(ENGINE_STATE.NITRO, Player.currEngineState);
 		// A swipe down catches the chicken running beside the player; its button throws it.
@@ -180,6 +180,7 @@ public class RaceTests
 		Assert.Null(GameObject.Find("ReadyGo"));
 		TestGame.Type("wait 0.5");
 		Assert.True(Player.currAnchPos.x > x);
+		Assert.Null(GameObject.Find("PanelPause"));
 		// Back from the background, the race waits for ready-go again.
 		Host.ApplicationPause(true);
 		Host.ApplicationPause(false);
@@ -214,9 +215,27 @@ public class RaceTests
 		Assert.Equal(ENGINE_STATE.BOOST, Player.currEngineState);
 		TestGame.Type("wait 0.5");
 		Assert.Equal("brilliant!", Label("mLabel_WellDone"));
+		// The chicken: a swipe down catches it; then its button throws it.
+		RunTo(-201);
+		TestGame.Type("wait 0.8");
+		Assert.Equal("swipe down to catch the chicken", Label("mLabel_popupText"));
+		TestGame.Type("drag 300 500 300 300");
+		Assert.Equal("nice catch!", GameHelpController.me.mLabel_WellDone.text);
+		RunTo(-181);
+		TestGame.Type("wait 0.8");
+		Assert.Equal("great! you can throw it in your enemie!", Label("mLabel_popupText"));
+		Assert.Equal(0, Time.timeScale);
+		TestGame.Type("send GameMenu_Controller ThrowChicken", "wait 0.2");
+		Assert.Equal(1, Time.timeScale);
+		Assert.Equal("good throw :)", GameHelpController.me.mLabel_WellDone.text);
+		Assert.NotNull(GameObject.Find("Chicken(Clone)"));
+		// With the jump bonus taken, the tap is a mega jump, seen by the detector after the hint.
+		RunTo(-161);
+		TestGame.Type("wait 0.8", "touch 400 300", "wait 0.3");
+		Assert.Equal("good job!", GameHelpController.me.mLabel_WellDone.text);
 		// Past the last trigger the tutorial is complete and the rival sets off.
 		Assert.Equal(0, GC_Ahievments.me.AchievmentItems[0].alreadyCollected);
-		RunTo(-205);
+		RunTo(-130);
 		Assert.Equal(1, GC_Ahievments.me.AchievmentItems[0].alreadyCollected);
 		TestGame.Type("wait 0.5");
 		Assert.True(Rival.enabled && Rival.currSpeed > 0);
