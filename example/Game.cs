@@ -181,7 +181,8 @@ public static class Commands
         return p != null && c.name.StartsWith("mLabel") ? p.name + "." + c.name : c.name;
     }
 
-    // The saved values: the progress and every preference the scripts keep.
+    // The saved values: the progress and every preference the scripts keep (not scene_loader's
+    // load time stamp).
     public static void Prefs()
     {
         SavesController s = SavesController.me;

@@ -356,9 +356,8 @@ public static class Scenes
 
     // The three mission slots with their coins and the experience bar (MenuMissions, or
     // MenuMissionsPause on the pause screen).
-    static void Missions(GameObject panel, bool pause)
+    static void Missions(GameObject go, bool pause)
     {
-        GameObject go = panel;
         var labels = new UILabel[3];
         var checks = new GameObject[3];
         var positions = new Transform[3];
@@ -452,7 +451,8 @@ public static class Scenes
     {
         bool multi = level.StartsWith("multiplayer");
         int levelId = multi ? 1 : int.Parse(level.Substring(level.LastIndexOf('_') + 1));
-        bool help = !multi && levelId == 1 && PlayerPrefs.GetInt("ShowGameHelp", 1) == 1;
+        // The first level holds the tutorial; GameHelpController removes it once it has been done.
+        bool help = !multi && levelId == 1;
 
         UIRoot root = UI<UIRoot>("UI Root", null);
         Camera cam = UI<Camera>("Camera", null);
@@ -623,6 +623,29 @@ public static class Scenes
         return go;
     }
 
+    // A trigger across the track at x (a start, a hint, a detector, a mini-game's line, the finish).
+    static GameObject Line(string name, float x, GameObject parent = null, int layer = 0, string tag = "Untagged")
+    {
+        return Item(name, x, 5, new Vector3(1, 10, 20), layer, tag, parent);
+    }
+
+    // A mini-game's line: crossing it starts the mini-game.
+    static MinigameEventController EventLine(string name, float x, GameObject parent)
+    {
+        return Line(name, x, parent, 14, "MGRoot").AddComponent<MinigameEventController>();
+    }
+
+    // The chicken mini-game: crossing its line sets the chicken running beside the racer to endX.
+    static void Chicken(GameObject game, float lineX, float chickenX, float endX)
+    {
+        MinigameEventController line = EventLine("ChickenLine", lineX, game);
+        GameObject chicken = Item("Chicken", chickenX, 1, new Vector3(6, 4, 20), 0, "Untagged", game);
+        ItemChikenController cc = chicken.AddComponent<ItemChikenController>();
+        cc.eventer = line;
+        cc.endAnchour = new Vector3(endX, 0, 0);
+        cc.animator = Sprite(chicken);
+    }
+
     static BarriersController Barrier(string name, float x, float height, int layer, string tag = "Untagged")
     {
         GameObject go = Item(name, x, height / 2, new Vector3(1.5f, height, 20), layer, tag);
@@ -639,7 +662,7 @@ public static class Scenes
         GameObject ground = Obj("Ground", null, (from + Finish + 60) / 2, -1.5f);
         ground.layer = 13;
         Box(ground, Vector3.zero, new Vector3(Finish + 60 - from, 1, 20), false);
-        Item("StartSwipeControll", 5, 5, new Vector3(1, 10, 20), 0).AddComponent<GameHelp_StartSwipeControll>();
+        Line("StartSwipeControll", 5).AddComponent<GameHelp_StartSwipeControll>();
         for (int i = 0; i < 6; i++) Item("Fruit", 15 + 4 * i, 0.5f, new Vector3(1, 1, 20), 18);
         string[] bonus = { "Untagged", "DBL", "CHP", "AMJ" };
         for (int i = 0; i < 4; i++) Item("Bonus_" + bonus[i], 45 + 10 * i, 0.5f, new Vector3(1, 1, 20), 12, bonus[i]).AddComponent<MeshRenderer>();
@@ -650,16 +673,8 @@ public static class Scenes
         Item("Hole", 130, 0.5f, new Vector3(2, 1, 20), 24).AddComponent<HoleMiniController>();
         // The second continent has its wilds where the first has the chicken.
         GameObject game = wilds ? Wilds() : Obj("Minigame_Chicken", null, 150);
-        if (!wilds)
-        {
-            MinigameEventController line = Item("ChickenLine", -5, 5, new Vector3(1, 10, 20), 14, "MGRoot", game).AddComponent<MinigameEventController>();
-            GameObject chicken = Item("Chicken", 5, 1, new Vector3(6, 4, 20), 0, "Untagged", game);
-            ItemChikenController cc = chicken.AddComponent<ItemChikenController>();
-            cc.eventer = line;
-            cc.endAnchour = new Vector3(Finish - 10, 0, 0);
-            cc.animator = Sprite(chicken);
-        }
-        Item("Finish", Finish, 5, new Vector3(1, 10, 20), 20);
+        if (!wilds) Chicken(game, -5, 5, Finish - 10);
+        Line("Finish", Finish, null, 20);
         foreach (GameObject go in new[] { ground, game })
             Placeholders.Fill(go);
     }
@@ -670,27 +685,25 @@ public static class Scenes
     static GameObject Wilds()
     {
         GameObject wild = Obj("Wilds");
-        Func<string, float, MinigameEventController> line = (name, x) =>
-            Item(name, x, 5, new Vector3(1, 10, 20), 14, "MGRoot", wild).AddComponent<MinigameEventController>();
         ItemMoleController moles = Obj("Moles", wild, 140).AddComponent<ItemMoleController>();
-        moles.eventer = line("MoleLine", 140);
+        moles.eventer = EventLine("MoleLine", 140, wild);
         GameObject mole = Item("Mole", 148, 1, new Vector3(6, 4, 20), 0, "Untagged", wild);
         MoleMiniController mm = mole.AddComponent<MoleMiniController>();
         moles.animations = new[] { mm.animator = Sprite(mole) };
         GameObject bird = Item("Bird", 175, 2.5f, new Vector3(1, 1, 20), 0, "Untagged", wild);
         bird.AddComponent<MeshRenderer>();
         ItemBirdController bc = bird.AddComponent<ItemBirdController>();
-        bc.eventer = line("BirdLine", 150);
+        bc.eventer = EventLine("BirdLine", 150, wild);
         bc.currSpeed = 20;
         // The pond's mouth is above the racers' ground colliders: only a body on the ground meets it.
         CrocodileMiniController croc = Item("Pond", 191, 3, new Vector3(2, 2, 20), 0, "Untagged", wild).AddComponent<CrocodileMiniController>();
-        croc.enterController = line("PondIn", 186);
-        croc.exitController = line("PondOut", 196);
+        croc.enterController = EventLine("PondIn", 186, wild);
+        croc.exitController = EventLine("PondOut", 196, wild);
         croc.crocodile = Obj("Crocodile", croc.gameObject).transform;
         BarriersController car = Barrier("Car", 182, 1.5f, 17, "Car");
         car.transform.parent = wild.transform;
         ItemCarController ic = car.gameObject.AddComponent<ItemCarController>();
-        ic.eventer = line("CarLine", 165);
+        ic.eventer = EventLine("CarLine", 165, wild);
         ic.currSpeed = 5;
         ic.wheels = new[] { Obj("Wheel", car.gameObject).transform, Obj("Wheel", car.gameObject).transform };
         return wild;
@@ -718,36 +731,30 @@ public static class Scenes
         Hidden(help.Popup_WellDone);
 
         help.trigers = Obj("HelpTriggers");
-        GameHelp_Trigger jump = Item("Help_Jump", -280, 5, new Vector3(1, 10, 20), 0, "Untagged", help.trigers).AddComponent<GameHelp_Trigger>();
+        GameHelp_Trigger jump = Line("Help_Jump", -280, help.trigers).AddComponent<GameHelp_Trigger>();
         jump.Action = SWIPE.Tap;
         jump.helpText = "tap to jump over the fence";
         Barrier("Fence", -274, 1.5f, 17, "Fence").transform.parent = help.trigers.transform;
-        GameHelp_Trigger boost = Item("Help_Boost", -240, 5, new Vector3(1, 10, 20), 0, "Untagged", help.trigers).AddComponent<GameHelp_Trigger>();
+        GameHelp_Trigger boost = Line("Help_Boost", -240, help.trigers).AddComponent<GameHelp_Trigger>();
         boost.Action = SWIPE.SwipeRight;
         boost.helpText = "swipe right to smash the hay";
         Barrier("Hay", -235, 2, 11).transform.parent = help.trigers.transform;
         // A chicken that runs beside the player from its line: a swipe down catches it; the
         // detector after it points at the throw button.
-        GameObject game = Obj("Minigame_Chicken", help.trigers, -200);
-        MinigameEventController line = Item("ChickenLine", 0, 5, new Vector3(1, 10, 20), 14, "MGRoot", game).AddComponent<MinigameEventController>();
-        GameObject chicken = Item("Chicken", 2, 1, new Vector3(6, 4, 20), 0, "Untagged", game);
-        ItemChikenController cc = chicken.AddComponent<ItemChikenController>();
-        cc.eventer = line;
-        cc.endAnchour = new Vector3(-150, 0, 0);
-        cc.animator = Sprite(chicken);
-        GameHelp_Trigger catchHint = Item("Help_Catch", -199, 5, new Vector3(1, 10, 20), 0, "Untagged", help.trigers).AddComponent<GameHelp_Trigger>();
+        Chicken(Obj("Minigame_Chicken", help.trigers, -200), 0, 2, -150);
+        GameHelp_Trigger catchHint = Line("Help_Catch", -199, help.trigers).AddComponent<GameHelp_Trigger>();
         catchHint.Action = SWIPE.SwipeDown;
         catchHint.helpText = "swipe down to catch the chicken";
         catchHint.isChicken = true;
-        Item("Help_Throw", -180, 5, new Vector3(1, 10, 20), 0, "Untagged", help.trigers).AddComponent<GameHelp_Detector_Chicken>();
+        Line("Help_Throw", -180, help.trigers).AddComponent<GameHelp_Detector_Chicken>();
         // A jump bonus, then a tap for a mega jump that the detector after it checks.
         Item("Bonus_AMJ", -170, 0.5f, new Vector3(1, 1, 20), 12, "AMJ", help.trigers).AddComponent<MeshRenderer>();
-        GameHelp_Trigger megaJump = Item("Help_MegaJump", -160, 5, new Vector3(1, 10, 20), 0, "Untagged", help.trigers).AddComponent<GameHelp_Trigger>();
+        GameHelp_Trigger megaJump = Line("Help_MegaJump", -160, help.trigers).AddComponent<GameHelp_Trigger>();
         megaJump.Action = SWIPE.Tap;
         megaJump.helpText = "tap for a mega jump";
-        Item("Help_MegaJumpDone", -155, 5, new Vector3(1, 10, 20), 0, "Untagged", help.trigers).AddComponent<GameHelp_Detector_MegaJump>();
-        Item("Help_Complete", -140, 5, new Vector3(1, 10, 20), 0, "Untagged", help.trigers).AddComponent<GameHelp_Trigger_CompleteTutorial>();
-        Item("Help_End", -135, 5, new Vector3(1, 10, 20), 0, "Untagged", help.trigers).AddComponent<GameHelp_Trigger>().endTutorial = true;
+        Line("Help_MegaJumpDone", -155, help.trigers).AddComponent<GameHelp_Detector_MegaJump>();
+        Line("Help_Complete", -140, help.trigers).AddComponent<GameHelp_Trigger_CompleteTutorial>();
+        Line("Help_End", -135, help.trigers).AddComponent<GameHelp_Trigger>().endTutorial = true;
         Placeholders.Fill(help.trigers);
     }
 }

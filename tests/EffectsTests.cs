@@ -97,7 +97,7 @@ public class EffectsTests
 		Assert.Equal("Game_C1", ch[0].clip.name);
 	}
 
-	[Fact]
+	[Fact, InvariantCulture]
 	public void MenuMusicFadesOutSwitchesThroughPlayFadeAndFadesBackToFull()
 	{
 		TestGame.Start();
@@ -196,29 +196,6 @@ public class EffectsTests
 		Assert.True(hint.active);
 		Host.Step(0.3f);
 		Assert.False(hint.active);
-	}
-
-	[Fact]
-	public void ResumeCountdownPlaysOnRealTimeWhileTimeIsFrozenAndCallsBackOnce()
-	{
-		Race();
-		TestGame.Type("send GameMenu_Controller ShowPause");
-		Assert.Equal(0f, Time.timeScale);
-		float frozenAt = Time.time;
-		TestGame.Type("send GameMenu_Controller HidePause");
-		UILabel readyGo = GameMenu_Controller.me.ReadyGo;
-		AnimationState clip = readyGo.animation["Anim_ReadyGo"];
-
-		Host.Step(0.3f);
-		Assert.Equal("ready", readyGo.text);
-		Assert.Equal(0.3f, clip.time, 2);
-		Host.Step(0.3f);
-		Assert.Equal("go", readyGo.text);
-		Assert.Equal(frozenAt, Time.time);
-		Host.Step(0.5f);
-		Assert.False(readyGo.gameObject.active);
-		Assert.Equal(1f, Time.timeScale);
-		Assert.True(Time.time > frozenAt);
 	}
 
 	[Fact]

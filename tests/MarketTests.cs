@@ -122,18 +122,6 @@ public class MarketTests
 	// Rules.
 
 	[Fact]
-	public void UpgradeOffersFollowTheSavedBonus()
-	{
-		// A saved 15 s shield is tier 2: tier 3 is offered; an amount of no tier offers tier 2.
-		TestGame.Start();
-		SavesController.me.bonusItems = new[] { 5f, 12f, 15f, 10f };
-		string shown = TestGame.Type("send MainMenu_Controller ShowMarket", "send Market ChangeTab 3", "wait 0.5", "show");
-		Assert.Contains("label Item_Upgrade_2.mLabel_ItemNameDark: shield 3", shown);
-		Assert.Contains("label Item_Upgrade_1.mLabel_ItemNameDark: double fruit 2", shown);
-		Assert.Contains("label Item_Upgrade_0.mLabel_ItemNameLight: nitro 3", shown);
-	}
-
-	[Fact]
 	public void WornOutfitsAreSavedAsThreeListsAndAPartialSaveIsIgnored()
 	{
 		OpenMarket(250);

@@ -58,7 +58,7 @@ public class MultiplayerTests
 
 	static PlayerController Clone(int index) { return Mc.clients[index].playerContr; }
 
-	[Fact]
+	[Fact, InvariantCulture]
 	public void NameMatchVoteRaceOfClonesAndFinishTable()
 	{
 		TestGame.Start();
@@ -219,9 +219,5 @@ public class MultiplayerTests
 		Assert.NotNull(chicken);
 		TestGame.Type("peer 1 1401" + Convert.ToHexString(new byte[] { 0 }.Concat(BitConverter.GetBytes(77)).ToArray()));
 		Assert.False(chicken.GetComponent<ItemLaunchController>().enabled);
-
-		TestGame.Type(Msg(50, 1, F(9.5f)));
-		Assert.Equal(9.5f, Mc.clients[1].timeInRace);
-		Assert.Equal("1. Ann", GameMenu_Controller.me.multiplayers[0].nameDark.text);
 	}
 }

@@ -157,7 +157,7 @@ public class ProgressTests
 		Assert.Equal("1,0,200", PlayerPrefs.GetString("_MissionsController_progr"));
 	}
 
-	[Fact]
+	[Fact, InvariantCulture]
 	public void ASavedMissionStateIsRestoredAtLaunchAndAnEmptySlotIsFilled()
 	{
 		string file = Path.GetTempFileName();

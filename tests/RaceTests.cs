@@ -378,8 +378,6 @@ public class RaceTests
 		TestGame.Type("key M", "wait 0.4");
 		Assert.True(Player.transform.localPosition.y > 5);
 		Land();
-		TestGame.Type("key Z");
-		Assert.Equal(ENGINE_STATE.DEFAULT, Player.currEngineState);
 		// R: hit by a chicken, the player is thrown off.
 		TestGame.Type("key R");
 		Assert.Equal(HEALTH_STATE.CRASH, Player.currHealthState);

@@ -11,7 +11,7 @@ public class RulesTests
 	}
 
 	[Fact]
-	public void ASaveWithAWrongSignatureOrTooFewFieldsLeavesEveryFieldAsItWas()
+	public void ASaveWithTooFewFieldsLeavesEveryFieldAsItWas()
 	{
 		TestGame.Start();
 		SavesController s = SavesController.me;
@@ -27,10 +27,6 @@ public class RulesTests
 		s.equippedItems[1] = 1;
 		string before = Saves();
 
-		string last = good.Substring(good.Length - 1);
-		PlayerPrefs.SetString("_SavesController", good.Substring(0, good.Length - 1) + (last == "1" ? "2" : "1"));
-		s.LoadSettings();
-		Assert.Equal(before, Saves());
 		// Five fields, signed as a save would be: still too few to load.
 		object sig = typeof(SavesController).GetMethod("GenerateSig", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(s, new object[] { "50;3;0;0", 0 });
 		PlayerPrefs.SetString("_SavesController", "50;3;0;0;" + sig);

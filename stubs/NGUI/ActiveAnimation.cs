@@ -6,7 +6,7 @@ using UnityEngine;
 namespace AnimationOrTween {
     public enum Direction { Reverse = -1, Forward = 1 }
     public enum EnableCondition { DoNothing, EnableThenPlay }
-    public enum DisableCondition { DoNotDisable, DisableAfterReverse }
+    public enum DisableCondition { DisableAfterReverse = -1 }
 }
 
 public class ActiveAnimation : MonoBehaviour {

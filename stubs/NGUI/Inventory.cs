@@ -6,7 +6,7 @@ using UnityEngine;
 
 [System.Serializable]
 public class InvBaseItem {
-    public enum Slot { None, Head, Body, Hands, Feet, Weapon, Trinket }
+    public enum Slot { None, Head, Feet }
 
     public int id;
     public string name;
@@ -18,13 +18,11 @@ public class InvBaseItem {
 public class InvGameItem {
     public enum Quality { Broken, Worn, Plain, Sturdy, Fine, Polished, Superior, Rare, Enchanted, Epic, Legendary, Mythic }
 
-    public int id;
     public InvBaseItem baseItem;
     public Quality quality = Quality.Plain;
     public int itemLevel = 1;
 
     public InvGameItem(int id, InvBaseItem bi) {
-        this.id = id;
         baseItem = bi;
     }
 

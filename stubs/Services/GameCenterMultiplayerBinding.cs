@@ -15,14 +15,12 @@ public class PeerMessage {
 public static class GameCenterMultiplayerBinding {
     public static readonly List<string> peers = new List<string>();
     public static readonly List<PeerMessage> outbox = new List<PeerMessage>();
-    public static int matchmakerMin, matchmakerMax;
     public static bool matchmakerShown;
 
     // A new launch of the app (Host.Reset): no match, nothing sent yet.
     public static void resetHost() {
         peers.Clear();
         outbox.Clear();
-        matchmakerMin = matchmakerMax = 0;
         matchmakerShown = false;
     }
 
@@ -40,8 +38,6 @@ public static class GameCenterMultiplayerBinding {
 
     public static void showMatchmakerWithMinMaxPlayers(int min, int max) {
         Debug.Log("GameCenterMultiplayerBinding: matchmaker for " + min + " to " + max + " players");
-        matchmakerMin = min;
-        matchmakerMax = max;
         matchmakerShown = true;
     }
 

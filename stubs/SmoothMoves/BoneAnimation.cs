@@ -2,7 +2,7 @@
 // (name, fps, length in frames, looping or not, user triggers at frames) with AddClip, and its
 // bones (name, own atlas and texture, a child transform) with AddBone. BoneAnimation then keeps
 // which clip plays and advances it by its fps, calls the user-trigger delegates when a playing
-// clip passes a trigger, keeps the mesh colour, and which atlas and texture each bone shows.
+// clip passes a trigger, keeps the mesh colour, and which texture each bone shows.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -29,12 +29,10 @@ namespace SmoothMoves {
     public class Bone {
         public string name;
         public string ownAtlas, ownTexture;
-        public string atlas, texture;   // what it shows now
+        public string texture;   // what it shows now
     }
 
     public class UserTriggerEvent {
-        public string clipName;
-        public float frame;
     }
 
     public delegate void UserTriggerDelegate(UserTriggerEvent triggerEvent);
@@ -45,7 +43,7 @@ namespace SmoothMoves {
         public string playing;      // the clip that plays, null when stopped
         public float frame;
         public string blended;      // a clip played once over it by Blend
-        public float blendWeight, blendFrame;
+        public float blendFrame;
         public Color meshColor = Color.white;
         public bool updateColors;
         [System.NonSerialized] UserTriggerDelegate userTriggers;
@@ -60,7 +58,7 @@ namespace SmoothMoves {
         public Bone AddBone(string name, string atlas, string texture) {
             GameObject go = new GameObject(name);
             go.transform.parent = transform;
-            Bone b = new Bone { name = name, ownAtlas = atlas, ownTexture = texture, atlas = atlas, texture = texture };
+            Bone b = new Bone { name = name, ownAtlas = atlas, ownTexture = texture, texture = texture };
             bones.Add(b);
             return b;
         }
@@ -96,7 +94,6 @@ namespace SmoothMoves {
 
         public void Blend(string clipName, float weight) {
             blended = this[clipName].name;
-            blendWeight = weight;
             blendFrame = 0f;
         }
 
@@ -126,7 +123,7 @@ namespace SmoothMoves {
         }
 
         /// <summary>
-        /// The bone of that name (what it shows now is in its atlas and texture), or null.
+        /// The bone of that name (what it shows now is in its texture), or null.
         /// </summary>
         public Bone GetBone(string boneName) {
             return bones.Find(x => x.name == boneName);
@@ -137,7 +134,7 @@ namespace SmoothMoves {
         /// </summary>
         public void SwapBoneTexture(string boneName, string fromAtlas, string fromTexture, string toAtlas, string toTexture) {
             Bone b = GetBone(boneName);
-            if (b != null && b.ownAtlas == fromAtlas && b.ownTexture == fromTexture) { b.atlas = toAtlas; b.texture = toTexture; }
+            if (b != null && b.ownAtlas == fromAtlas && b.ownTexture == fromTexture) b.texture = toTexture;
         }
 
         /// <summary>
@@ -149,7 +146,7 @@ namespace SmoothMoves {
 
         public void RestoreBoneTexture(string boneName) {
             Bone b = GetBone(boneName);
-            if (b != null) { b.atlas = b.ownAtlas; b.texture = b.ownTexture; }
+            if (b != null) b.texture = b.ownTexture;
         }
 
         void Update() {
@@ -167,12 +164,12 @@ namespace SmoothMoves {
             if (!c.loop) next = Mathf.Clamp(next, 0f, c.length);
             foreach (float t in c.triggers ?? new float[0])
                 if ((t >= at && (t < next || (!c.loop && at < c.length && next >= c.length))) || (c.loop && t < next - c.length))
-                    Fire(c, t);
+                    Fire();
             return (c.loop && next >= c.length && c.length > 0f) ? next - c.length : next;
         }
 
-        void Fire(BoneClip c, float t) {
-            if (userTriggers != null) userTriggers(new UserTriggerEvent { clipName = c.name, frame = t });
+        void Fire() {
+            if (userTriggers != null) userTriggers(new UserTriggerEvent());
         }
     }
 }

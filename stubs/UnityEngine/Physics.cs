@@ -65,7 +65,7 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Collider collider;
-		public Vector3 point, normal;
+		public Vector3 normal;
 		public float distance;
 	}
 
@@ -124,7 +124,6 @@ namespace UnityEngine
 				got = true;
 				hitInfo.collider = c;
 				hitInfo.distance = enter;
-				hitInfo.point = ray.origin + ray.direction * enter;
 				hitInfo.normal = normal;
 			}
 			return got;

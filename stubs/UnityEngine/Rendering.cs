@@ -1,5 +1,5 @@
 // Stand-in for the engine's rendering objects: they only hold the values the scripts set (nothing
-// is drawn). Camera turns screen points into rays for an orthographic view.
+// is drawn, no particles are made). Camera turns screen points into rays for an orthographic view.
 using System;
 
 namespace UnityEngine
@@ -66,12 +66,9 @@ namespace UnityEngine
 
 	public class ParticleSystem : Component
 	{
-		public bool isPlaying { get; private set; }
-		public int particleCount { get; private set; }
-
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
-		public void Emit(int count) { particleCount += count; }
+		public void Play() { }
+		public void Stop() { }
+		public void Emit(int count) { }
 	}
 
 	public class Camera : Behaviour
@@ -90,9 +87,8 @@ namespace UnityEngine
 
 	public class TextAsset : Object
 	{
-		public string text { get; private set; }
-
-		public TextAsset(string text) { this.text = text; }
+		// The text is not kept: nothing reads it.
+		public TextAsset(string text) { }
 	}
 
 	public static class GUI
