@@ -9,9 +9,15 @@ using Object = UnityEngine.Object;
 
 public static class Game
 {
-    // Scenes are registered and "Preloader" loads with the first frame.
+    // The project's layer collision settings, then the scenes are registered and "Preloader" loads
+    // with the first frame.
     public static void Start()
     {
+        // A match's clones (27) meet no obstacle (10 NPC, 11 boost, 17 barrier, 19 barrier down,
+        // 24 hole), and thrown animals meet only the racers' bodies.
+        foreach (int obstacle in new[] { 10, 11, 17, 19, 24 }) Physics.IgnoreLayerCollision(27, obstacle);
+        for (int layer = 0; layer < 32; layer++)
+            if (layer != GameObjectLayers.Player) Physics.IgnoreLayerCollision(Scenes.ThrownLayer, layer);
         Scenes.Register();
         Application.LoadLevel("Preloader");
     }

@@ -11,6 +11,8 @@ public static class Scenes
 {
     // Animals carried and thrown in a race, as PlayerController names them.
     static readonly string[] Throwables = { "Chicken", "Mole", "Monkey", "Pigmey" };
+    // The layer of a thrown animal, one the scripts leave free.
+    public const int ThrownLayer = 21;
     // Rigs in PlayerCustomizeController's order (its "characters" array).
     static readonly string[] Characters = { "character_pig", "character_sheep", "character_chicken", "character_donkey",
         "character_bear", "character_turtle", "character_boar", "character_tiger", "character_deer", "character_monkey" };
@@ -157,8 +159,10 @@ public static class Scenes
         {
             GameObject anchor = Obj(t);
             GameObject item = Obj(t, anchor);
+            item.layer = ThrownLayer;
             item.AddComponent<MeshRenderer>();
-            Box(item, Vector3.zero, Vector3.one, true);
+            // As tall as a racer's body, so a low-flying animal still meets it.
+            Box(item, new Vector3(0, 2, 0), new Vector3(1, 4, 1), true);
             ItemLaunchController ilc = item.AddComponent<ItemLaunchController>();
             ilc.achour = anchor.transform;
             ilc.prticls = item.AddComponent<ParticleSystem>();

@@ -6,32 +6,38 @@ using System.Collections.Generic;
 
 #region GameCenterBinding
 /// <summary>
-/// Every method here has an empty body, so achievements and scores are not sent anywhere.
+/// Stands in for the Game Center service, which is not rebuilt: achievements, scores and the
+/// service's screens are only printed.
 /// </summary>
 public static class GameCenterBinding
 {
 	public static void showAchievements ()
 	{
+		Debug.Log("Game Center would show the achievements");
 	}
 	
 	
 	public static void reportAchievement (string s, float f)
 	{
+		Debug.Log("Game Center would report achievement " + s + " at " + f + "%");
 	}
 	
 	
 	public static void showCompletionBannerForAchievements ()
 	{
+		Debug.Log("Game Center would show a banner for each completed achievement");
 	}
 
 
 	public static void reportScore (long l, string s )
 		{
+		Debug.Log("Game Center would report score " + l + " to " + s);
 	}
 	
 	
 	public static void resetAchievements ()
 	{
+		Debug.Log("Game Center would reset the achievements");
 	}
 
 

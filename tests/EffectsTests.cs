@@ -342,7 +342,7 @@ public class EffectsTests
 	}
 
 	[Fact]
-	public void EquipItemsEquipsItsIdsAndTheSlotClickTakesTheItemOut()
+	public void EquipItemsEquipsItsIdsAndTheSlotClickSwapsTheHeldItem()
 	{
 		TestGame.Start();
 		Items();
@@ -363,9 +363,13 @@ public class EffectsTests
 		Host.Step(Frame);
 		Assert.Equal("Straw Hat", slot.label.text);
 		TestGame.Type("click HeadSlot", "wait 0.04");
-		Assert.Same(hat, slot.held);
+		Assert.Same(hat, UIItemSlot.held);
 		Assert.Null(eq.GetItem(InvBaseItem.Slot.Head));
 		Assert.Equal("", slot.label.text);
+		// The next click swaps the held item back in.
+		TestGame.Type("click HeadSlot", "wait 0.04");
+		Assert.Same(hat, eq.GetItem(InvBaseItem.Slot.Head));
+		Assert.Null(UIItemSlot.held);
 
 		// The random button equips one of the database's items.
 		GameObject button = new GameObject("RandomItem");

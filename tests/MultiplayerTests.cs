@@ -182,6 +182,16 @@ public class MultiplayerTests
 	}
 
 	[Fact]
+	public void AFastCloneRunsThroughTheLocalFenceAndHoleAndSendsNothingForThem()
+	{
+		Racing(2);
+		TestGame.Type(Msg(10, 1, F(60f).Concat(F(0f)).ToArray()), "wait 3");
+		Assert.True(Clone(1).currAnchPos.x > 140 && LevelStartupCounter.me.players[0].currAnchPos.x < 80);
+		Assert.Equal(HEALTH_STATE.NORMAL, Clone(1).currHealthState);
+		Assert.DoesNotContain(GameCenterMultiplayerBinding.outbox, m => m.data[0] == 21 || m.data[0] == 19);
+	}
+
+	[Fact]
 	public void RaceMessagesReachThePeersCloneRacer()
 	{
 		Racing(2);

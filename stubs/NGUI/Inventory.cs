@@ -1,6 +1,6 @@
 // Stand-in for NGUI's inventory example classes used by EquipItems, EquipRandomItem and
 // UIEquipmentSlot: item definitions kept by databases, items made from them, equipment with one
-// item per slot, and the clickable slot that shows and takes out an item.
+// item per slot, and the clickable slot that shows its item and swaps it with the one held.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -57,7 +57,11 @@ public class InvEquipment : MonoBehaviour {
         return Replace(item.baseItem.slot, item);
     }
 
+    /// <summary>
+    /// An item of another slot is not taken: it is handed back.
+    /// </summary>
     public InvGameItem Replace(InvBaseItem.Slot slot, InvGameItem item) {
+        if (item != null && item.baseItem.slot != slot) return item;
         InvGameItem prev = GetItem(slot);
         mItems[slot] = item;
         return prev;
@@ -71,17 +75,18 @@ public class InvEquipment : MonoBehaviour {
 }
 
 /// <summary>
-/// A click takes the slot's item out and keeps it in held; the label shows what the slot holds.
+/// One item is held for all slots: a click swaps it with the slot's item (with none held, it takes
+/// the slot's item out); the label shows what the slot holds.
 /// </summary>
 public abstract class UIItemSlot : MonoBehaviour {
     public UILabel label;
-    public InvGameItem held;
+    public static InvGameItem held;
 
     protected abstract InvGameItem observedItem { get; }
     protected abstract InvGameItem Replace(InvGameItem item);
 
     void OnClick() {
-        held = Replace(null);
+        held = Replace(held);
     }
 
     void Update() {

@@ -27,7 +27,7 @@ public abstract class UITweener : MonoBehaviour {
         factor = Mathf.Clamp(factor + direction * (Time.realtimeSinceStartup - lastTime) / duration, 0f, 1f);
         lastTime = Time.realtimeSinceStartup;
         Sample(factor);
-        if (factor != 0f && factor != 1f) return;
+        if (direction > 0 ? factor < 1f : factor > 0f) return;
         direction = 0;
         if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
             eventReceiver.SendMessage(callWhenFinished, this, SendMessageOptions.DontRequireReceiver);

@@ -1,7 +1,9 @@
-// Stand-in for the engine's physics: colliders are axis-aligned boxes (a BoxCollider's center and
-// size through its transform, any other collider a unit box); Raycast finds the nearest one, and
-// each fixed step sends OnTriggerEnter/OnTriggerExit for trigger overlaps where a Rigidbody takes
-// part. Rigidbodies hold their values only (no forces or gravity are simulated).
+// Stand-in for the engine's physics: colliders are boxes (a BoxCollider's center and size through
+// its transform, turned with it; any other collider a unit box); Raycast finds the nearest one, and
+// each fixed step sends OnTriggerEnter/OnTriggerExit for trigger overlaps (of the boxes' world
+// bounds) where a Rigidbody takes part and the two layers meet (IgnoreLayerCollision, the project's
+// layer collision settings). Rigidbodies hold their values only (no forces or gravity are simulated).
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -12,11 +14,20 @@ namespace UnityEngine
 		public bool enabled = true;
 		public bool isTrigger;
 
-		internal virtual void Box(out Vector3 min, out Vector3 max)
+		// The box in the transform's own space.
+		internal virtual Vector3 Center { get { return Vector3.zero; } }
+		internal virtual Vector3 Size { get { return Vector3.one; } }
+
+		// The world bounds of the box's eight corners.
+		internal void Box(out Vector3 min, out Vector3 max)
 		{
-			Vector3 c = transform.position, h = Abs(transform.lossyScale) * 0.5f;
-			min = c - h;
-			max = c + h;
+			min = max = transform.TransformPoint(Center);
+			for (int i = 0; i < 8; i++)
+			{
+				Vector3 p = transform.TransformPoint(Center + Vector3.Scale(Size, new Vector3((i & 1) - 0.5f, ((i >> 1) & 1) - 0.5f, (i >> 2) - 0.5f)));
+				min = new Vector3(Math.Min(min.x, p.x), Math.Min(min.y, p.y), Math.Min(min.z, p.z));
+				max = new Vector3(Math.Max(max.x, p.x), Math.Max(max.y, p.y), Math.Max(max.z, p.z));
+			}
 		}
 
 		internal static Vector3 Abs(Vector3 v)
@@ -48,12 +59,8 @@ namespace UnityEngine
 
 		public Vector3 extents { get { return size * 0.5f; } }
 
-		internal override void Box(out Vector3 min, out Vector3 max)
-		{
-			Vector3 c = transform.TransformPoint(center), h = Vector3.Scale(Abs(transform.lossyScale), Abs(size)) * 0.5f;
-			min = c - h;
-			max = c + h;
-		}
+		internal override Vector3 Center { get { return center; } }
+		internal override Vector3 Size { get { return size; } }
 	}
 
 	public class Rigidbody : Component
@@ -72,6 +79,21 @@ namespace UnityEngine
 	public static class Physics
 	{
 		static readonly HashSet<KeyValuePair<Collider, Collider>> touching = new HashSet<KeyValuePair<Collider, Collider>>();
+		static readonly HashSet<int> ignored = new HashSet<int>();
+
+		// Layer collision settings: the two layers' triggers no longer meet (or meet again).
+		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+		{
+			int pair = Math.Min(layer1, layer2) * 32 + Math.Max(layer1, layer2);
+			if (ignore) ignored.Add(pair);
+			else ignored.Remove(pair);
+		}
+
+		static bool Meet(Collider a, Collider b)
+		{
+			int l1 = a.gameObject.layer, l2 = b.gameObject.layer;
+			return !ignored.Contains(Math.Min(l1, l2) * 32 + Math.Max(l1, l2));
+		}
 
 		static IEnumerable<Collider> Colliders()
 		{
@@ -91,15 +113,17 @@ namespace UnityEngine
 			foreach (Collider c in Colliders())
 			{
 				if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
-				Vector3 min, max, normal = Vector3.zero;
-				c.Box(out min, out max);
+				// In the box's own space, where it is axis-aligned; distances along the ray stay the same.
+				Vector3 min = c.Center - Collider.Abs(c.Size) * 0.5f, max = c.Center + Collider.Abs(c.Size) * 0.5f, normal = Vector3.zero;
+				Vector3 origin = c.transform.InverseTransformPoint(ray.origin);
+				Vector3 direction = c.transform.InverseTransformPoint(ray.origin + ray.direction) - origin;
 				// Slab test: the entry distance is the largest of the three axes' entries.
 				float enter = 0f, exit = distance;
 				bool miss = false;
 				for (int i = 0; i < 3 && !miss; i++)
 				{
-					float o = i == 0 ? ray.origin.x : i == 1 ? ray.origin.y : ray.origin.z;
-					float d = i == 0 ? ray.direction.x : i == 1 ? ray.direction.y : ray.direction.z;
+					float o = i == 0 ? origin.x : i == 1 ? origin.y : origin.z;
+					float d = i == 0 ? direction.x : i == 1 ? direction.y : direction.z;
 					float lo = i == 0 ? min.x : i == 1 ? min.y : min.z, hi = i == 0 ? max.x : i == 1 ? max.y : max.z;
 					if (Mathf.Abs(d) < 1e-8f)
 					{
@@ -124,7 +148,9 @@ namespace UnityEngine
 				got = true;
 				hitInfo.collider = c;
 				hitInfo.distance = enter;
-				hitInfo.normal = normal;
+				// The face's normal turned back into the world.
+				Vector3 scale = c.transform.lossyScale;
+				hitInfo.normal = (c.transform.rotation * new Vector3(normal.x / scale.x, normal.y / scale.y, normal.z / scale.z)).normalized;
 			}
 			return got;
 		}
@@ -145,7 +171,7 @@ namespace UnityEngine
 				for (int j = i + 1; j < boxes.Count; j++)
 				{
 					Collider a = boxes[i].Key, b = boxes[j].Key;
-					if (!a.isTrigger && !b.isTrigger) continue;
+					if (!a.isTrigger && !b.isTrigger || !Meet(a, b)) continue;
 					Vector3[] p = boxes[i].Value, q = boxes[j].Value;
 					if (p[0].x > q[1].x || q[0].x > p[1].x || p[0].y > q[1].y || q[0].y > p[1].y || p[0].z > q[1].z || q[0].z > p[1].z) continue;
 					if (a.Body == null && b.Body == null) continue;
@@ -180,6 +206,7 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			touching.Clear();
+			ignored.Clear();
 		}
 	}
 }
