@@ -55,6 +55,12 @@ public static class Commands
                     Press(true);
                     Press(false);
                     break;
+                case "hold":
+                    Host.SetMouse(F(a[1]), F(a[2]));
+                    Press(true);
+                    Host.Step(F(a[3]));
+                    Press(false);
+                    break;
                 case "drag":
                     Host.SetMouse(F(a[1]), F(a[2]));
                     Press(true);
@@ -67,6 +73,23 @@ public static class Commands
                     Host.SetKey(key, true);
                     Host.Step(1f / 30f);
                     Host.SetKey(key, false);
+                    Host.Step(1f / 30f);
+                    break;
+                case "button":
+                    Host.SetButton(a[1], true);
+                    Host.Step(1f / 30f);
+                    Host.SetButton(a[1], false);
+                    Host.Step(1f / 30f);
+                    break;
+                case "screen":
+                    Host.SetScreen(int.Parse(a[1]), int.Parse(a[2]));
+                    break;
+                case "net":
+                    Host.Reachability = a[1] == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
+                    break;
+                case "background":
+                    Host.ApplicationPause(true);
+                    Host.ApplicationPause(false);
                     Host.Step(1f / 30f);
                     break;
                 case "load":
@@ -144,7 +167,9 @@ public static class Commands
         Host.Step(1f / 30f);
     }
 
-    // What the screen would show: panels and popups up, labels with text, sprites, racers.
+    // What the screen would show: panels and popups up, labels with text, sprites, racers (with
+    // the clip their rig plays and the bones it shows dressed), the backgrounds behind the camera,
+    // and what is heard.
     public static void Show()
     {
         Console.WriteLine("scene " + Application.loadedLevelName);
@@ -159,9 +184,15 @@ public static class Commands
                 Console.WriteLine("sprite " + Name(s) + ": " + s.spriteName + (s.color.a < 1 ? " (shadow)" : ""));
         if (LevelStartupCounter.me)
             foreach (PlayerController p in LevelStartupCounter.me.players)
-                Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "racer {0} {1}: x={2:F1} speed={3:F1} {4} {5} {6}{7}{8}",
+                Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "racer {0} {1}: x={2:F1} y={9:F1} speed={3:F1} {4} {5} {6}{7}{8} {10}{11}",
                     p.name, p.playerType, p.currAnchPos.x, p.currSpeed, p.currAirState, p.currHealthState, p.currEngineState,
-                    p.isLider ? " leader" : "", p.isFinish ? " finished" : ""));
+                    p.isLider ? " leader" : "", p.isFinish ? " finished" : "", p.currAnchPos.y, p.customizeController.anim.playing,
+                    string.Concat(p.customizeController.anim.bones.Where(b => b.texture != b.ownTexture).Select(b => " " + b.name + "=" + b.texture))));
+        foreach (BackgroundParallaxController bg in Object.FindSceneObjectsOfType(typeof(BackgroundParallaxController)))
+            Console.WriteLine(bg.name + " at " + bg.transform.position + string.Concat(bg.layers.Select(l => ", " + l.layerTransform.name + " at " + l.layerTransform.position)));
+        foreach (AudioSource s in Object.FindSceneObjectsOfType(typeof(AudioSource)))
+            if (s.isPlaying)
+                Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "audio {0}: {1} volume={2:F2} pitch={3:F2}{4}", s.name, s.clip.name, s.volume, s.pitch, s.mute ? " muted" : ""));
     }
 
     // On screen: it and everything above it active, not parked far aside (as the market parks its

@@ -4,6 +4,7 @@
 // blank art (the character rigs, thrown animals, mission coins) is made once with the Preloader.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using SmoothMoves;
 using UnityEngine;
 
@@ -24,6 +25,7 @@ public static class Scenes
         Host.RegisterScene("Preloader", Preloader);
         Host.RegisterScene("Menu", Menu);
         Host.RegisterScene(@"continent_\d+_lvl_\d+|multiplayer_\d+s", Race);
+        Host.RegisterScene("Inventory", Inventory);
     }
 
     // ------------------------------------------------------------------ helpers
@@ -88,14 +90,19 @@ public static class Scenes
         return go;
     }
 
-    // A one-frame sprite with two one-frame animations (0 rest, 1 active).
-    public static SpriteSimpleAnimator Sprite(GameObject go)
+    // A sprite of `count` blank frames with two one-frame animations (0 rest, 1 active).
+    public static SpriteSimpleAnimator Sprite(GameObject go, int count = 1)
     {
         go.AddComponent<MeshFilter>();
         go.AddComponent<MeshRenderer>();
         SpriteSimpleAnimator s = go.AddComponent<SpriteSimpleAnimator>();
-        s.frames = s.sourcesFrames = new[] { new Vector4(0, 0, 64, 64) };
-        s.sourcesSize = new[] { new Vector2(64, 64) };
+        s.frames = s.sourcesFrames = new Vector4[count];
+        s.sourcesSize = new Vector2[count];
+        for (int i = 0; i < count; i++)
+        {
+            s.frames[i] = new Vector4(64 * i, 0, 64, 64);
+            s.sourcesSize[i] = new Vector2(64, 64);
+        }
         s.animations = new[] { new SimpleAnimationInfo { frameIndexes = new[] { 0 } }, new SimpleAnimationInfo { frameIndexes = new[] { 0 }, isCycled = true } };
         s.pixelPerMeter = s.atlasHeigth = s.atlasWidth = 64;
         s.Height = s.Width = 1;
@@ -153,7 +160,17 @@ public static class Scenes
 
         // The art the scripts load or instantiate, made once: it stays an asset across loads.
         for (int i = 0; i < Characters.Length; i++)
-            Host.RegisterResource(Characters[i], Rig(Obj(Characters[i])).gameObject);
+        {
+            BoneAnimation rig = Rig(Obj(Characters[i]));
+            // The debug harness rides along: its keys dress the rig's C- bones and switch its run.
+            CharCastomize debugLook = rig.gameObject.AddComponent<CharCastomize>();
+            debugLook.character = rig;
+            debugLook.tt = new TextureAtlas { name = "Character" };
+            rig.AddBone("C-Hat", "Character", "blank");
+            foreach (string b in new[] { "C-Head", "C-Body", "C-Hand-r-up", "C-Hand-r-middle", "C-Hand-l-up", "C-Hand-l-middle" })
+                rig.AddBone(b, "Character", b.Substring(2).ToLower());
+            Host.RegisterResource(Characters[i], rig.gameObject);
+        }
         throwPrefabs.Clear();
         foreach (string t in Throwables)
         {
@@ -199,14 +216,14 @@ public static class Scenes
         Loading(root.gameObject);
 
         // The map: PanelMap holds PanelMP (the map itself, MapController) and its level buttons.
-        GameObject bottom = Obj("BottomMenu", root.gameObject);
+        // It slides in from the right (x 0 open), pushing the bottom menu out to the left.
         GameObject panelMap = Obj("PanelMap", root.gameObject);
+        Obj("BottomMenu", panelMap, -1200);
         GameObject panelMP = Obj("PanelMP", panelMap);
         panelMP.AddComponent<TweenPosition>();
         panelMP.AddComponent<TweenScale>();
         MapController map = panelMP.AddComponent<MapController>();
-        map.tw_PanelMap = Slide(bottom, 0, -260);
-        map.tw_PanelMap.to = new Vector3(0, -460, 0);
+        map.tw_PanelMap = Slide(panelMap, 1200, 0);
         map.PanelMP = panelMP;
         map.cam = cam;
         map.ContinentDir = new MapController.SwipeDir[5];
@@ -232,7 +249,7 @@ public static class Scenes
             b.transform.localPosition = new Vector3(l * 60 - 400, 0, 0);
         }
         // The older drag-and-snap map, shown by its own ShowMap message: it snaps to a continent.
-        GUI_Map dragMap = UI<GUI_Map>("PanelMapDrag", panelMap);
+        GUI_Map dragMap = UI<GUI_Map>("PanelMapDrag", root.gameObject);
         dragMap.Continents = new[] { Vector3.zero, new Vector3(-600, 0, 0) };
         dragMap.corners = new Rect(-700, -100, 100, 100);
 
@@ -286,7 +303,8 @@ public static class Scenes
         menu.CharacterMenuPositions = new Transform[GameData.AnimalNames.Length];
         for (int i = 0; i < menu.ShadowAnnimals.Length; i++)
         {
-            GameObject a = Obj("Animal_" + i, menu.Continents[i <= 5 ? 0 : 1], i * 80 - 400);
+            // Six a continent, as Storage.ContinentsAnimals says; the last rival is the third's.
+            GameObject a = Obj("Animal_" + i, menu.Continents[i / 6], i * 80 - 400);
             // The rider sits on the animal's back.
             menu.CharacterMenuPositions[i] = Obj("Seat", a, 0, 40).transform;
             menu.ShadowAnnimals[i] = a.AddComponent<UISprite>();
@@ -468,6 +486,9 @@ public static class Scenes
         swipe.cam = cam;
         ControlsSwipeHelp swipeHelp = cam.gameObject.AddComponent<ControlsSwipeHelp>();
         swipeHelp.cam = cam;
+        // The hills behind the race go half the camera's way.
+        cam.gameObject.AddComponent<BackgroundParallaxController>().layers = new[] {
+            new BackgroundParallaxController.LayerParallaxInfo { layerTransform = Obj("Hills", null, 0, -2, 30).transform, horizontalSlideCoeff = 0.5f } };
 
         LevelStartupCounter counter = UI<LevelStartupCounter>("LevelStartupCounter", null);
         counter.StartNumbers = UI<UILabel>("StartNumbers", root.gameObject);
@@ -561,6 +582,23 @@ public static class Scenes
             menu.multiplayers[i] = new MultiplayersInfo { nameDark = UI<UILabel>("nameDark", row), nameLight = UI<UILabel>("nameLight", row), receTime = UI<UILabel>("receTime", row) };
         }
 
+        // The thrown animals' icons: the alarm sounds while it shows; the sniper's hit laughs and
+        // goes after its time. With the level's ambience they are the level's own sounds.
+        LevelSoundsManager levelSounds = UI<LevelSoundsManager>("LevelSounds", null);
+        GameObject ambience = Obj("Ambience", levelSounds.gameObject);
+        levelSounds.srces.Add(ambience.AddComponent<AudioSource>());
+        levelSounds.srces[0].loop = true;
+        ambience.AddComponent<SoundArrayObject>().SoundClips = new[] { new AudioClip("Amb_Meadow", 20), new AudioClip("Amb_Birds", 20) };
+        menu.iconAlarm = Icon("iconAlarm", root.gameObject, levelSounds);
+        menu.iconAlarm.AddComponent<SoundOnEnable>();
+        menu.iconSniper = Icon("iconSniper", root.gameObject, levelSounds);
+        menu.iconSniper.AddComponent<SoundOnEnable_random>();
+        menu.iconSniper.AddComponent<TimeSwitch>();
+        // A debug build: the pause screen shows the debug buttons, the racer's speed sliders too.
+        menu.isDebug = true;
+        menu.debugBtns = Obj("DebugButtons", panelPause);
+        menu.debugBtns.AddComponent<Debug_PlayerSettings>();
+
         // The racers: the player and one rival, each a ground anchor with its body above it.
         PlayerController player = Racer("Player", CHARACTER_TYPE.PLAYER, 0, jumpCam, levelId);
         // A match races the peers' clones instead of a rival.
@@ -572,6 +610,15 @@ public static class Scenes
 
         foreach (GameObject go in new[] { root.gameObject, cam.gameObject, counter.gameObject })
             Placeholders.Fill(go);
+    }
+
+    // A HUD icon with a sound of its own, one of the level's sounds.
+    static GameObject Icon(string name, GameObject parent, LevelSoundsManager levelSounds)
+    {
+        GameObject icon = Obj(name, parent);
+        icon.AddComponent<UISprite>().spriteName = name;
+        levelSounds.srces.Add(icon.AddComponent<AudioSource>());
+        return icon;
     }
 
     static PlayerController Racer(string name, CHARACTER_TYPE type, float z, CameraJumpController cam, int levelId)
@@ -660,7 +707,8 @@ public static class Scenes
     }
 
     // The track: ground, the controls' start line, fruit, one bonus of each kind, a fence, a hay
-    // stack to boost through, a hole, the chicken mini-game and the finish.
+    // stack to boost through, a hole, a hill, the chicken mini-game with two more fences (three in
+    // a row empty the weakest animal's strength) and the finish.
     static void Track(float from, bool wilds = false)
     {
         GameObject ground = Obj("Ground", null, (from + Finish + 60) / 2, -1.5f);
@@ -675,12 +723,30 @@ public static class Scenes
         Barrier("Fence", 90, 1.5f, 17, "Fence");
         Barrier("Hay", 110, 2, 11);
         Item("Hole", 130, 0.5f, new Vector3(2, 1, 20), 24).AddComponent<HoleMiniController>();
+        // Gentle enough for the racers, who sample the ground ahead every 0.4 s, to follow it.
+        Slope(132, -1, 144, -0.16f);
+        Slope(144, -0.16f, 150, -0.16f);
+        Slope(150, -0.16f, 162, -1);
         // The second continent has its wilds where the first has the chicken.
         GameObject game = wilds ? Wilds() : Obj("Minigame_Chicken", null, 150);
-        if (!wilds) Chicken(game, -5, 5, Finish - 10);
+        if (!wilds)
+        {
+            Chicken(game, -5, 5, Finish - 10);
+            foreach (float x in new[] { 160f, 175 }) Barrier("Fence", x, 1.5f, 17, "Fence");
+        }
         Line("Finish", Finish, null, 20);
         foreach (GameObject go in new[] { ground, game })
             Placeholders.Fill(go);
+    }
+
+    // A piece of the ground's top, tilted, from (x0, y0) to (x1, y1).
+    static void Slope(float x0, float y0, float x1, float y1)
+    {
+        Vector3 along = new Vector3(x1 - x0, y1 - y0, 0);
+        GameObject slope = Obj("Slope", null, (x0 + x1) / 2, (y0 + y1) / 2);
+        slope.layer = 13;
+        slope.transform.localRotation = Quaternion.FromToRotation(Vector3.right, along);
+        Box(slope, new Vector3(0, -0.5f, 0), new Vector3(along.magnitude, 1, 20), false);
     }
 
     // The wilds: a mole to catch (its line shows one), a bird flying at whoever crosses its line, a
@@ -693,7 +759,9 @@ public static class Scenes
         moles.eventer = EventLine("MoleLine", 140, wild);
         GameObject mole = Item("Mole", 148, 1, new Vector3(6, 4, 20), 0, "Untagged", wild);
         MoleMiniController mm = mole.AddComponent<MoleMiniController>();
-        moles.animations = new[] { mm.animator = Sprite(mole) };
+        // It pops up through its frames and hides again (AnimEnds); frameSampleTo is its look when caught.
+        moles.animations = new[] { mm.animator = Sprite(mole, mm.frameSampleTo + 1) };
+        mm.animator.animations[0] = new SimpleAnimationInfo { frameIndexes = Enumerable.Range(0, mm.frameSampleTo).ToArray(), FPS = 10, OnAnimationEnd = mm, MethodName = "AnimEnds" };
         GameObject bird = Item("Bird", 175, 2.5f, new Vector3(1, 1, 20), 0, "Untagged", wild);
         bird.AddComponent<MeshRenderer>();
         ItemBirdController bc = bird.AddComponent<ItemBirdController>();
@@ -715,7 +783,8 @@ public static class Scenes
 
     // The first level's tutorial: the player starts 300 back and meets a hint before a fence,
     // before a hay stack, at a chicken, at the throw button and for a mega jump, then completes
-    // the tutorial and lets the rival go.
+    // the tutorial and lets the rival go. The hints lie far enough apart for each well-done text
+    // to stay up its time.
     static void Help(PlayerController player, ControlsSwipeHelp swipeHelp, UIRoot root)
     {
         GameHelpController help = UI<GameHelpController>("GameHelpController", root.gameObject);
@@ -750,15 +819,38 @@ public static class Scenes
         catchHint.Action = SWIPE.SwipeDown;
         catchHint.helpText = "swipe down to catch the chicken";
         catchHint.isChicken = true;
-        Line("Help_Throw", -180, help.trigers).AddComponent<GameHelp_Detector_Chicken>();
+        Line("Help_Throw", -165, help.trigers).AddComponent<GameHelp_Detector_Chicken>();
         // A jump bonus, then a tap for a mega jump that the detector after it checks.
-        Item("Bonus_AMJ", -170, 0.5f, new Vector3(1, 1, 20), 12, "AMJ", help.trigers).AddComponent<MeshRenderer>();
-        GameHelp_Trigger megaJump = Line("Help_MegaJump", -160, help.trigers).AddComponent<GameHelp_Trigger>();
+        Item("Bonus_AMJ", -150, 0.5f, new Vector3(1, 1, 20), 12, "AMJ", help.trigers).AddComponent<MeshRenderer>();
+        GameHelp_Trigger megaJump = Line("Help_MegaJump", -140, help.trigers).AddComponent<GameHelp_Trigger>();
         megaJump.Action = SWIPE.Tap;
         megaJump.helpText = "tap for a mega jump";
-        Line("Help_MegaJumpDone", -155, help.trigers).AddComponent<GameHelp_Detector_MegaJump>();
-        Line("Help_Complete", -140, help.trigers).AddComponent<GameHelp_Trigger_CompleteTutorial>();
-        Line("Help_End", -135, help.trigers).AddComponent<GameHelp_Trigger>().endTutorial = true;
+        Line("Help_MegaJumpDone", -135, help.trigers).AddComponent<GameHelp_Detector_MegaJump>();
+        Line("Help_Complete", -120, help.trigers).AddComponent<GameHelp_Trigger_CompleteTutorial>();
+        Line("Help_End", -115, help.trigers).AddComponent<GameHelp_Trigger>().endTutorial = true;
         Placeholders.Fill(help.trigers);
+    }
+
+    // ------------------------------------------------------------------ Inventory
+
+    // The UI toolkit's inventory example: a database of items, a character that equips some by ID
+    // (one unknown), a button that equips a random one and a slot of each kind showing its item.
+    static void Inventory(string level)
+    {
+        InvDatabase db = UI<InvDatabase>("ItemDatabase", null);
+        db.items.Add(new InvBaseItem { id = 1, name = "straw hat", slot = InvBaseItem.Slot.Head, maxItemLevel = 5 });
+        db.items.Add(new InvBaseItem { id = 2, name = "crown", slot = InvBaseItem.Slot.Head, minItemLevel = 10 });
+        db.items.Add(new InvBaseItem { id = 3, name = "boots", slot = InvBaseItem.Slot.Feet });
+        GameObject character = Obj("Character");
+        character.AddComponent<EquipItems>().itemIDs = new[] { 1, 3, 9 };
+        InvEquipment equipment = character.AddComponent<InvEquipment>();
+        UI<EquipRandomItem>("RandomItem", null).equipment = equipment;
+        foreach (InvBaseItem.Slot slot in new[] { InvBaseItem.Slot.Head, InvBaseItem.Slot.Feet })
+        {
+            UIEquipmentSlot s = UI<UIEquipmentSlot>(slot + "Slot", null);
+            s.equipment = equipment;
+            s.slot = slot;
+            s.label = UI<UILabel>("mLabel_Item", s.gameObject);
+        }
     }
 }

@@ -26,7 +26,7 @@ public class MapTests
 	{
 		MapWithTwoContinents();
 		Assert.True(MapController.me.enabled);
-		Assert.Equal(new Vector3(0, -460, 0), GameObject.Find("BottomMenu").transform.localPosition);
+		Assert.Equal(Vector3.zero, GameObject.Find("PanelMap").transform.localPosition);
 		Assert.Equal(Vector3.zero, Map.localPosition);
 		Assert.True(Active("PanelMP", "OpenedContinents0"));
 		Assert.True(Active("PanelMP", "UnlockedContinents1"));

@@ -221,7 +221,7 @@ public class RaceTests
 		Assert.Equal("swipe down to catch the chicken", Label("mLabel_popupText"));
 		TestGame.Type("drag 300 500 300 300");
 		Assert.Equal("nice catch!", GameHelpController.me.mLabel_WellDone.text);
-		RunTo(-181);
+		RunTo(-166);
 		TestGame.Type("wait 0.8");
 		Assert.Equal("great! you can throw it in your enemie!", Label("mLabel_popupText"));
 		Assert.Equal(0, Time.timeScale);
@@ -229,13 +229,15 @@ public class RaceTests
 		Assert.Equal(1, Time.timeScale);
 		Assert.Equal("good throw :)", GameHelpController.me.mLabel_WellDone.text);
 		Assert.NotNull(GameObject.Find("Chicken(Clone)"));
+		TestGame.Type("wait 1.2"); // the catch's text was gone before: it stays up its time
+		Assert.Equal("good throw :)", Label("mLabel_WellDone"));
 		// With the jump bonus taken, the tap is a mega jump, seen by the detector after the hint.
-		RunTo(-161);
+		RunTo(-141);
 		TestGame.Type("wait 0.8", "touch 400 300", "wait 0.3");
 		Assert.Equal("good job!", GameHelpController.me.mLabel_WellDone.text);
 		// Past the last trigger the tutorial is complete and the rival sets off.
 		Assert.Equal(0, GC_Ahievments.me.AchievmentItems[0].alreadyCollected);
-		RunTo(-130);
+		RunTo(-115);
 		Assert.Equal(1, GC_Ahievments.me.AchievmentItems[0].alreadyCollected);
 		TestGame.Type("wait 0.5");
 		Assert.True(Rival.enabled && Rival.currSpeed > 0);
@@ -450,6 +452,18 @@ public class RaceTests
 	}
 
 	[Fact]
+	public void OnTheHillTheRacerTiltsUpClimbsAndComesBackDownLevel()
+	{
+		Race(2);
+		TestGame.Type("wait 3");
+		RunTo(140);
+		Assert.True(Player.groundAnchour.up.x < -0.03f && Player.currAnchPos.y > 0.3f);
+		RunTo(170);
+		Assert.Equal(0, Player.currAnchPos.y, 1);
+		Assert.Equal(0, Player.groundAnchour.up.x, 2);
+	}
+
+	[Fact]
 	public void ARivalFarBehindAlwaysActsAndFiresItsNitro()
 	{
 		// The deer leaves the rival behind; the rival picks up the nitro and, far back, fires it.
@@ -476,6 +490,8 @@ public class RaceTests
 		RunTo(145);
 		for (int i = 0; i < 20 && GameObject.Find("Button_Mole") == null; i++) TestGame.Type("drag 300 500 300 300");
 		Assert.NotNull(GameObject.Find("Button_Mole"));
+		TestGame.Type("wait 1"); // its frames played, the mole is back to be caught
+		Assert.True(GameObject.Find("Mole").collider.enabled);
 		// The car sets off as the player crosses its line, and hitting it costs strength.
 		RunTo(166);
 		Transform car = GameObject.Find("Car").transform;
