@@ -157,6 +157,7 @@ public static class Scenes
         sizer.progrTrans = sizer.progress.transform;
         sizer.progrBackground = Obj("LoadBarBackground", sizer.gameObject).transform;
         Placeholders.Fill(sizer.gameObject);
+        UI<scene_loader>("scene_loader", null);
 
         // The art the scripts load or instantiate, made once: it stays an asset across loads.
         for (int i = 0; i < Characters.Length; i++)
@@ -607,6 +608,7 @@ public static class Scenes
 
         Track(help ? -320 : -20, level.StartsWith("continent_1"));
         if (help) Help(player, swipeHelp, root);
+        UI<scene_loader>("scene_loader", null);
 
         foreach (GameObject go in new[] { root.gameObject, cam.gameObject, counter.gameObject })
             Placeholders.Fill(go);

@@ -275,6 +275,7 @@ public class GameMenu_Controller : MonoBehaviour
     public void Init(int players)
     {
         miniMapStep = miniMapLine;
+        LevelStartupCounter.me.MuteAllPlayersSFX(!sound);
         for (var i = 0; i < miniMapThumbs.Length; i++)
         {
             if (i < players)
@@ -322,6 +323,7 @@ public class GameMenu_Controller : MonoBehaviour
 
         yield return new WaitForSeconds(0.2f);
 
+        if (scene_loader.me) scene_loader.me.SetLoadTime();
         ao = Application.LoadLevelAsync(LevelName);
         Debug.Log("StartLevel " + LevelName);
         // A positive firstPlayerCount means a Game Center match was joined, so it is left before
@@ -439,6 +441,10 @@ public class GameMenu_Controller : MonoBehaviour
         if (!isMultiplayer)
         {
             PauseReadyGo();
+        }
+        else
+        {
+            LevelStartupCounter.me.MuteAllPlayersSFX(!sound);
         }
     }
 

@@ -172,6 +172,7 @@ public class MainMenu_Controller : MonoBehaviour {
 
             Continents[curContinent].SetActiveRecursively(false);
             curContinent = i;
+            MapController.me.curContinent = i;
             Continents[curContinent].SetActiveRecursively(true);
 
             // Continent must be updated before reading lastAnimal, which is indexed by it.
@@ -277,6 +278,7 @@ public class MainMenu_Controller : MonoBehaviour {
         // Scene names follow "continent_<c>_lvl_<l>", e.g. continent 1 level 4 gives
         // "continent_1_lvl_4".
         string ss = "continent_" + SavesController.me.currentContinent.ToString() + "_lvl_" + selectedLevel.ToString();
+        if (scene_loader.me) scene_loader.me.SetLoadTime();
         ao = Application.LoadLevelAsync(ss);
     }
     AsyncOperation ao;

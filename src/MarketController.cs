@@ -33,6 +33,7 @@ public class MarketController : MonoBehaviour {
 	private void purchaseFinished(string productId, bool paid) {
 		if (!paid) {
 			Debug.Log("Purchase not paid: " + productId);
+			if (MainMenu_Controller.me) MainMenu_Controller.me.ShowErrorPopup("Purchase failed", productId);
 			return;
 		}
 		SavesController.me.fruitsCount += Storage.me.MarketItemsCoins[System.Array.IndexOf(identifiers, productId)].price;

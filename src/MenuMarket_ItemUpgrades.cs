@@ -117,7 +117,7 @@ public class MenuMarket_ItemUpgrades : MonoBehaviour {
 
 			string eventName = "UserPurchaseItem_Upgrade";
 			Dictionary <string, string> param = new Dictionary <string, string> ();
-			param.Add("id", Storage.me.MarketItemsUpgrades[curBonus].Name);
+			param.Add("id", Storage.me.MarketItemsUpgrades[Items[curProgress]].Name);
 			FlurryBindingUniversal.logEventWithParameters(eventName, param, false);	
 
 		}

@@ -254,8 +254,9 @@ public class MissionsController : MonoBehaviour {
 	}
 
 	public void RestoreMissions() {
-		missionsDatabase.ForEach(mi => mi.isDisabled = false);
+		missionsDatabase.ForEach(mi => { mi.isDisabled = false; mi.alreadyCollected = 0; mi.eventType = mi.reservedType; });
 		activeMissionsInd	= new[] {-1, -1, -1};
+		for (var i = 0; i < 3; i++) MenuMissions.me.LoadNextMission(i);
 		disabledMissionsInd = new int[0];
 		SerializeAndSave();
 	}

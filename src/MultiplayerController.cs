@@ -657,6 +657,7 @@ public class MultiplayerController : MonoBehaviour {
 		yield return new WaitForSeconds(0.5f);
 		MenuLoading.me.ShowLoading();
 		yield return new WaitForSeconds(0.3f);
+		if (scene_loader.me) scene_loader.me.SetLoadTime();
 		Application.LoadLevel(levName);
 	}
 

@@ -28,7 +28,7 @@ public class PlayerGroundController : MonoBehaviour
 		BoxCollider cillider = (BoxCollider)other;
 		if (playerController.playerType == CHARACTER_TYPE.PLAYER)
 		{
-			failedColliders.Add(other, true);
+			failedColliders[other] = true;
 		}
 		if (other.gameObject.layer == 17)
 		{

@@ -53,6 +53,7 @@ public class PreloaderSizer : MonoBehaviour {
 	    }
 
 	    Debug.Log("Texture: "+renderer.material.mainTexture);
+	    if (scene_loader.me) scene_loader.me.SetLoadTime();
 	    ao = Application.LoadLevelAsync("Menu");
 	}
 	void Update () {

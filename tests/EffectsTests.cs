@@ -91,6 +91,7 @@ public class EffectsTests
 		Assert.True(ch[0].isPlaying && ch[0].loop);
 		Assert.False(ch[0].mute);
 		Assert.True(ch[1].mute && ch[2].mute && ch[3].mute);
+		Assert.True(LevelStartupCounter.me.players.TrueForAll(p => p.playerSound.Channels.TrueForAll(a => a.mute)));
 
 		// A name it does not hold leaves the channel as it was.
 		SoundController.me.audioPlay("Menu_C9", 0);
@@ -107,6 +108,7 @@ public class EffectsTests
 		music.volume = 0.7f;
 
 		TestGame.Type("send MainMenu_Controller HideMapGarage 1", "wait 0.3");
+		Assert.Equal(1, MapController.me.curContinent);
 		Assert.Equal("Menu_C1", music.clip.name);
 		Assert.InRange(music.volume, 0.01f, 0.69f);
 		TestGame.Type("wait 0.25");

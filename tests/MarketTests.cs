@@ -67,7 +67,7 @@ public class MarketTests
 		// Nitro: 3 s now, then 4 s for 100, then 5 s for 200, the last tier.
 		shown = TestGame.Type("send Market ChangeTab 3", "show");
 		Assert.Contains("label Item_Upgrade_0.mLabel_ItemNameDark: nitro 2", shown);
-		TestGame.Type("send Item_Upgrade_0 PurchaseItem");
+		Assert.Contains("{id=nitro 2}", TestGame.Type("send Item_Upgrade_0 PurchaseItem"));
 		Assert.Equal(4f, SavesController.me.bonusItems[0]);
 		shown = TestGame.Type("send Item_Upgrade_0 PurchaseItem", "show");
 		Assert.Equal(5f, SavesController.me.bonusItems[0]);
@@ -83,6 +83,8 @@ public class MarketTests
 		OpenMarket(100);
 		TestGame.Type("send Market ChangeTab 1", "send Item_Coins_0 PurchaseItem");
 		Assert.Equal(100, SavesController.me.fruitsCount);
+		Assert.True(MainMenu_Controller.me.Popup_Error.active);
+		Assert.EndsWith(".money0", MainMenu_Controller.me.Error_label.text);
 
 		AppStoreBinding.answersPaid = true;
 		try

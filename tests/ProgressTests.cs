@@ -87,6 +87,7 @@ public class ProgressTests
 
 			TestGame.Type("send MainMenu_Controller DeleteProgress");
 			Assert.Equal(0, chicken.alreadyCollected);
+			Assert.Equal(new[] { 0, 1, 2 }, Missions.activeMissionsInd);
 			Assert.Equal(string.Empty, PlayerPrefs.GetString("Ahievments"));
 		}
 		finally

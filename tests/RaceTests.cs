@@ -415,7 +415,7 @@ public class RaceTests
 		Assert.NotNull(GameObject.Find("Market"));
 		TestGame.Type("send GameMenu_Controller HideMarket", "wait 0.5");
 		Assert.Null(GameObject.Find("Market"));
-		TestGame.Type("send GameMenu_Controller StartMainMenu", "wait 1");
+		Assert.Matches(@"SceneLoading Time: 0[.,]\d\d", TestGame.Type("send GameMenu_Controller StartMainMenu", "wait 1"));
 		Assert.Equal("Menu", Application.loadedLevelName);
 	}
 
