@@ -353,7 +353,10 @@ public class RaceTests
 		// Back in the race, the rival has picked up the shield: the next one bounces off.
 		for (int i = 0; i < 300 && !(Rival.currHealthState == HEALTH_STATE.NORMAL && Rival.shield.active); i++) Host.Step(1f / 30f);
 		Assert.True(Rival.shield.active && Rival.currAnchPos.x > Player.currAnchPos.x);
-		TestGame.Type("key T", "wait 0.5");
+		// A mole flies low, under the rival's detector, into its body.
+		Player.GiveAnimalItem("Mole");
+		Player.TryThrow();
+		TestGame.Type("wait 0.5");
 		Assert.Equal(HEALTH_STATE.NORMAL, Rival.currHealthState);
 		Assert.DoesNotContain(Object.FindSceneObjectsOfType(typeof(ItemLaunchController)), c => ((ItemLaunchController)c).enabled);
 	}
