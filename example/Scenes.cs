@@ -709,8 +709,8 @@ public static class Scenes
     }
 
     // The track: ground, the controls' start line, fruit, one bonus of each kind, a fence, a hay
-    // stack to boost through, a hole, a hill, the chicken mini-game with two more fences (three in
-    // a row empty the weakest animal's strength) and the finish.
+    // stack to boost through, a hole, a hill, the chicken mini-game with three fences (as many as
+    // the weakest animal can take) and the finish.
     static void Track(float from, bool wilds = false)
     {
         GameObject ground = Obj("Ground", null, (from + Finish + 60) / 2, -1.5f);
@@ -734,7 +734,7 @@ public static class Scenes
         if (!wilds)
         {
             Chicken(game, -5, 5, Finish - 10);
-            foreach (float x in new[] { 160f, 175 }) Barrier("Fence", x, 1.5f, 17, "Fence");
+            foreach (float x in new[] { 160f, 170, 180 }) Barrier("Fence", x, 1.5f, 17, "Fence");
         }
         Line("Finish", Finish, null, 20);
         foreach (GameObject go in new[] { ground, game })
