@@ -37,14 +37,6 @@ public class EffectsTests
 		return SoundController.me.GetComponents<AudioSource>();
 	}
 
-	static AudioSource Source(string name, params AudioClip[] clips)
-	{
-		GameObject go = new GameObject(name);
-		AudioSource a = go.AddComponent<AudioSource>();
-		if (clips.Length > 0) { a.clip = clips[0]; a.loop = true; a.Play(); }
-		return a;
-	}
-
 	[Fact]
 	public void RacerRunLoopFollowsSpeedAndThePauseSoundToggleMutesRacersAndLevelSounds()
 	{
@@ -55,27 +47,20 @@ public class EffectsTests
 		Assert.True(ch[0].isPlaying && ch[0].loop);
 		Assert.Equal(0.5f + p.currSpeed * 0.3f * Frame, ch[0].pitch, 2);
 
-		// The level's own sounds, as a race scene holds them.
-		LevelSoundsManager level = new GameObject("LevelSounds").AddComponent<LevelSoundsManager>();
-		level.srces.Add(Source("River", new AudioClip("river", 5)));
-		AudioSource alarm = Source("Alarm");
-		alarm.gameObject.AddComponent<SoundOnEnable>();
-		AudioSource laugh = Source("Laugh");
-		laugh.gameObject.AddComponent<SoundOnEnable_random>();
-		AudioSource crowd = Source("Crowd");
-		crowd.gameObject.AddComponent<SoundArrayObject>().SoundClips = new[] { new AudioClip("cheer", 2) };
-		Host.Step(Frame);
+		// The level's own sounds: its ambience, and the icons' alarm and laugh as they show.
+		AudioSource ambience = GameObject.Find("Ambience").audio;
+		Assert.True(ambience.isPlaying && ambience.clip.name.StartsWith("Amb_"));
+		GameMenu_Controller.me.iconAlarm.active = GameMenu_Controller.me.iconSniper.active = true;
+		AudioSource alarm = GameMenu_Controller.me.iconAlarm.audio, laugh = GameMenu_Controller.me.iconSniper.audio;
 		Assert.Same(SoundController.me.alarmSound, alarm.clip);
 		Assert.True(alarm.isPlaying);
 		Assert.Contains(laugh.clip, SoundController.me.laugthSounds);
 		Assert.True(laugh.isPlaying);
-		Assert.Equal("cheer", crowd.clip.name);
-		Assert.True(crowd.isPlaying);
-		alarm.gameObject.active = false;
+		GameMenu_Controller.me.iconAlarm.active = false;
 		Assert.False(alarm.isPlaying);
 
 		TestGame.Type("send GameMenu_Controller ShowPause", "send GameMenu_Controller SwitchSound");
-		Assert.True(level.srces[0].mute);
+		Assert.True(ambience.mute && laugh.mute);
 		Assert.True(ch.TrueForAll(a => a.mute));
 		Assert.Equal(0, PlayerPrefs.GetInt("Sound"));
 	}
@@ -124,12 +109,8 @@ public class EffectsTests
 	{
 		PlayerController p = Race();
 		Transform cam = GameObject.Find("Camera").transform;
-		Transform hills = new GameObject("Hills").transform;
-		hills.position = new Vector3(0, -2, 30);
-		BackgroundParallaxController bg = cam.gameObject.AddComponent<BackgroundParallaxController>();
-		bg.layers = new[] { new BackgroundParallaxController.LayerParallaxInfo { layerTransform = hills, horizontalSlideCoeff = 0.5f } };
-		Host.Step(Frame);
-		Vector3 start = cam.position;
+		Transform hills = GameObject.Find("Hills").transform; // half the camera's way
+		Vector3 start = cam.position, hillsStart = hills.position;
 		CameraJumpController jump = cam.GetComponent<CameraJumpController>();
 		Vector3 min = jump.cameraOffset.OffsetMin, max = jump.cameraOffset.OffsetMax;
 		Assert.Equal(p.currAnchPos.x + min.x + (max.x - min.x) * p.currSpeed / jump.maxSpeed, cam.position.x, 2);
@@ -151,8 +132,8 @@ public class EffectsTests
 		Host.Step(0.2f);
 		Assert.False(bar.active);
 		// The layer goes half the camera's way (a frame behind when it updates before the racer).
-		Assert.InRange(hills.position.x, (cam.position.x - start.x) * 0.5f - 0.3f, (cam.position.x - start.x) * 0.5f);
-		Assert.Equal(cam.position.y - (start.y + 2), hills.position.y, 3);
+		Assert.InRange(hills.position.x - hillsStart.x, (cam.position.x - start.x) * 0.5f - 0.3f, (cam.position.x - start.x) * 0.5f);
+		Assert.Equal(cam.position.y - start.y + hillsStart.y, hills.position.y, 3);
 
 		// The hole at 130 burns the racer: its falling rig fades out, then the lerper goes.
 		ColorLerper lerper = null;
