@@ -13,6 +13,7 @@ public class AnimationExtras : MonoBehaviour {
     System.Action cb;
 
     public void PlayOnce(AnimationState state) {
+        cb = null;
         lastRealTime = Time.realtimeSinceStartup;
         this.state = state;
     }

@@ -103,6 +103,7 @@ public class GameHelpController : MonoBehaviour {
         string temp = "Anim_finger_Tap";
         finger.animation.Play(temp);
         finger.animation[temp].speed = 1f;
+        finger.SendMessage("PlayOnce", finger.animation[temp]);
         mLabel_popupText.text = pText;
         // Points the finger at the first chicken button instead of the fixed hint position.
         finger.transform.parent.transform.position = GameMenu_Controller.me.btn_Chiken[0].transform.position;

@@ -36,6 +36,10 @@ public class GameHelp_Detector_Chicken : MonoBehaviour {
         }
     }
 
+    void OnDestroy() {
+        GameMenu_Controller.me.throwCB -= ChickenThrow;
+    }
+
     IEnumerator StartTrhowChickenPopup() {
         yield return new WaitForSeconds(2f);
         GameHelpController.me.Popup.SetActiveRecursively(false);

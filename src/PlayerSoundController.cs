@@ -22,8 +22,9 @@ public class PlayerSoundController : MonoBehaviour
 
         if (srcs.Length < 3)
         {
-            // Adds only the missing count, for example one more when two exist, but the existing
-            // sources are not added to Channels.
+            // Keeps the existing sources and adds only the missing count, for example one more
+            // when two exist.
+            Channels.AddRange(srcs);
             for (int i = 0; i < 3 - srcs.Length; i++)
             {
                 Channels.Add(gameObject.AddComponent<AudioSource>());

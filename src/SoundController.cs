@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -89,7 +90,7 @@ public class SoundController : MonoBehaviour
     {
         // PlayFade receives these values as one comma-joined string, e.g. "3,1,0.5" for clip 3,
         // channel 1, half a second.
-        string Params = ClipID.ToString() + "," + aChannel.ToString() + "," + fadeTime.ToString();
+        string Params = ClipID.ToString() + "," + aChannel.ToString() + "," + fadeTime.ToString(CultureInfo.InvariantCulture);
         // Fades the channel down to silence first; PlayFade then switches the clip and fades back
         // up over the same time.
         iTween.AudioTo(gameObject, iTween.Hash("audiosource", Channel[aChannel], "volume",
@@ -99,10 +100,10 @@ public class SoundController : MonoBehaviour
     public void audioPlayWithFade(string ClipName, int aChannel, float fadeTime)
     {
         int ix = FindClipByName(ClipName);
-        // For an unknown name the fade-out still runs, but PlayFade gets an empty string.
-        string Params=string.Empty;
-        if (ix >= 0)
-           Params= ix.ToString() + "," + aChannel.ToString() + "," + fadeTime.ToString();
+        // An unknown name plays nothing and leaves the channel as it was.
+        if (ix < 0)
+           return;
+        string Params= ix.ToString() + "," + aChannel.ToString() + "," + fadeTime.ToString(CultureInfo.InvariantCulture);
 
         iTween.AudioTo(gameObject, iTween.Hash("audiosource", Channel[aChannel], "volume",
             0d, "easeType", "easeInOutExpo", "oncomplete", "PlayFade", "oncompleteparams", Params, "time", fadeTime));
@@ -119,7 +120,7 @@ public class SoundController : MonoBehaviour
         audioPlay(int.Parse(mas[0]), int.Parse(mas[1]), Channel[int.Parse(mas[1])].loop);
         // Fades back to full volume 1, not to the volume the channel had before.
         iTween.AudioTo(gameObject, iTween.Hash("audiosource", Channel[int.Parse(mas[1])], "volume",
-            1d, "easeType", "easeInOutExpo", "time", float.Parse(mas[2])));
+            1d, "easeType", "easeInOutExpo", "time", float.Parse(mas[2], CultureInfo.InvariantCulture)));
     }
 
     public void audioStop(int chanell)

@@ -83,7 +83,7 @@ public class EffectsTests
 		Assert.Equal("Game_C1", ch[0].clip.name);
 	}
 
-	[Fact, InvariantCulture]
+	[Fact]
 	public void MenuMusicFadesOutSwitchesThroughPlayFadeAndFadesBackToFull()
 	{
 		TestGame.Start();
@@ -200,6 +200,39 @@ public class EffectsTests
 		Assert.True(wrapped);
 		Assert.True(tap.enabled);
 		Assert.Equal(0f, Time.timeScale);
+
+		// The chicken button's hint, as its detector shows it: the tap finger runs on real time too.
+		help.ShowPopupOnButtonChicken("great! you can throw it in your enemie!");
+		Host.Step(1f);
+		last = tap.time;
+		Host.Step(Frame);
+		Assert.NotEqual(last, tap.time);
+		Assert.Equal(0f, Time.timeScale);
+
+		// A clip played once with no callback of its own ends without the callback of one stopped
+		// before it.
+		AnimationExtras once = help.finger.GetComponent<AnimationExtras>();
+		once.isLoop = false;
+		int called = 0;
+		once.PlayOnce(help.finger.animation["Anim_finger_SwipeUp"], () => called++);
+		once.StopAnim();
+		once.PlayOnce(help.finger.animation["Anim_finger_SwipeDown"]);
+		Host.Step(3f);
+		Assert.Equal(0, called);
+	}
+
+	[Fact]
+	public void RacerSoundKeepsTheAudioSourcesItsObjectAlreadyHeld()
+	{
+		Race();
+		GameObject racer = new GameObject("Racer");
+		AudioSource own = racer.AddComponent<AudioSource>();
+		PlayerSoundController sound = racer.AddComponent<PlayerSoundController>();
+		Host.Step(Frame);
+		Assert.Equal(3, sound.Channels.Count);
+		Assert.Same(own, sound.Channels[0]);
+		sound.audioPlay(SoundController.me.Sounds[0], 2);
+		Assert.True(sound.Channels[2].isPlaying);
 	}
 
 	// Ends of a sprite's passes, as a scene's script would take them.

@@ -1,6 +1,6 @@
 // Runs a test under the invariant culture and gives the machine's culture back after it: the game
-// formats and parses numbers and times with the current culture (a fade time of "0,5" or a race
-// time of "0.12,50" on other machines), so an assert on such text must not depend on the machine.
+// formats numbers and times with the current culture (a race time of "0.12,50" on other
+// machines), so an assert on such text must not depend on the machine.
 using System.Globalization;
 using System.Reflection;
 using Xunit.Sdk;

@@ -243,6 +243,18 @@ public class RaceTests
 		Assert.True(Rival.enabled && Rival.currSpeed > 0);
 	}
 
+	[Fact]
+	public void WithTheTutorialDoneAChickenThrownOnTheFirstLevelGetsNoTutorialText()
+	{
+		Race(1);
+		TestGame.Type("wait 3");
+		RunTo(146);
+		for (int i = 0; i < 60 && GameObject.Find("Button_Chicken") == null; i++) TestGame.Type("drag 300 500 300 300");
+		TestGame.Type("send GameMenu_Controller ThrowChicken", "wait 0.2");
+		Assert.NotNull(GameObject.Find("Chicken(Clone)"));
+		Assert.Null(GameObject.Find("PopupWellDone"));
+	}
+
 	// ------------------------------------------------------------------ rules
 
 	[Fact]
