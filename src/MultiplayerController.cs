@@ -112,7 +112,7 @@ public class MultiplayerController : MonoBehaviour {
 		});
 
 		fclients.Sort(delegate(FNetworkClient first, FNetworkClient second) {
-			if(first.timeInRace == -1) return 1;
+			if(first.timeInRace == -1 && second.timeInRace != -1) return 1;
 			if(first.timeInRace == second.timeInRace) return 0;
 			return second.timeInRace == -1 ? -1 : first.timeInRace.CompareTo(second.timeInRace);
 		});
@@ -139,7 +139,7 @@ public class MultiplayerController : MonoBehaviour {
 		fclients.Sort(delegate(FNetworkClient first, FNetworkClient second) {
 			if(first.timeInRace == -1) return 1;
 			if(first.timeInRace == second.timeInRace) return 0;
-			return -1;	
+			return second.timeInRace == -1 ? -1 : first.timeInRace.CompareTo(second.timeInRace);
 		});
 	}
 
@@ -584,6 +584,9 @@ public class MultiplayerController : MonoBehaviour {
 			NetworkClient atClient = clients.Find(item => item.clientKey == playerId);
 			if(atClient != null) {
 				clients.Remove(atClient);
+				// Every peer drops the same player from the same sorted list, so each one takes its
+				// new index as its wire id; before SortList the local player is not listed yet.
+				unique = (byte)clients.FindIndex(client => client.self);
 			}
 			else {
 				Debug.Log("CLIENT DISCONNECTED WITHOUT BASE! " + playerId);
@@ -632,11 +635,13 @@ public class MultiplayerController : MonoBehaviour {
 			// finished yet and no peers remain, the local race is stopped.
 			case NETWORKPHASE.IN_GAME:
 				//also stop race, hide panel, show message about net errors...
-				LevelStartupCounter.me.players.Remove(atClient.playerContr);
+				if(atClient != null) {
+					LevelStartupCounter.me.players.Remove(atClient.playerContr);
 
-				GameObject falls = atClient.playerContr.fallingClone;
-				Destroy(atClient.playerContr.groundAnchour.gameObject);
-				Destroy(falls);
+					GameObject falls = atClient.playerContr.fallingClone;
+					Destroy(atClient.playerContr.groundAnchour.gameObject);
+					Destroy(falls);
+				}
 				if(fclients.Count > 0) SortFinishList();
 				else {
 					if(firstPlayerCount == 0) {
