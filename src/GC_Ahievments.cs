@@ -131,9 +131,8 @@ public class GC_Ahievments : MonoBehaviour {
 
 
 			// Saved values are matched to items by position, so reordering or removing list
-			// entries shifts progress onto the wrong achievements; a saved array longer than the
-			// list overruns it.
-			for(int i=0; i<enrollmentFriendPointsRecords.Length; i++){
+			// entries shifts progress onto the wrong achievements; values past the list are skipped.
+			for(int i=0; i<enrollmentFriendPointsRecords.Length && i<AchievmentItems.Count; i++){
 				AchievmentItems[i].alreadyCollected = enrollmentFriendPointsRecords[i];
 
 				if(AchievmentItems[i].alreadyCollected>=AchievmentItems[i].count){
@@ -152,6 +151,7 @@ public class GC_Ahievments : MonoBehaviour {
 
 
 	void OnDestroy(){
+		GameCenterManager.achievementsLoaded -= achievementsLoaded;
 		SaveAchievmentsProgress();
 		SaveHighScore();
 	}

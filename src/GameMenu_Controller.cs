@@ -169,7 +169,7 @@ public class GameMenu_Controller : MonoBehaviour
                     break;
                 case 1:
                     sprite_Collect.spriteName = "GUI_grapefruit";
-                    sprite_Race_Collect.spriteName = "GUI_grapefruit";
+                    sprite_Race_Collect.spriteName = "GUI_grapefruit-results";
                     break;
             }
         }
@@ -1148,7 +1148,7 @@ public class GameMenu_Controller : MonoBehaviour
 
             // After a purchase on the finished results screen, offers the unlock popup if the
             // bought animal is now beaten on this continent.
-            if ((LevelStartupCounter.me.players.Count <= 2) && (SavesController.me.animals[unbeatedAnimal] == 1) && (unbeatedAnimal <= Storage.me.ContinentsAnimals[SavesController.me.currentContinent].y))
+            if ((LevelStartupCounter.me.players.Count <= 2) && (unbeatedAnimal != -1) && (unbeatedAnimal <= Storage.me.ContinentsAnimals[SavesController.me.currentContinent].y) && (SavesController.me.animals[unbeatedAnimal] == 1))
             {
                 ShowPopupUnlockAnimal(unbeatedAnimal);
             }

@@ -58,10 +58,8 @@ public class MissionsController : MonoBehaviour {
 
 		for (var i = 0; i < 3; i++) {
 
-			// Reading activeMissions[i].continent here needs the slot already filled by
-			// LoadAndRestore or the inspector; with index -1 on another continent the else branch
-			// indexes the database at -1.
-			if (activeMissionsInd[i] < 0 && activeMissions[i].continent == (CONTINENT_TYPE)SavesController.me.currentContinent)
+			// A slot with no saved mission draws one for the current continent.
+			if (activeMissionsInd[i] < 0)
 				LoadNextMission(i);
 			else
 				activeMissions[i] = missionsDatabase[activeMissionsInd[i]];
@@ -83,11 +81,11 @@ public class MissionsController : MonoBehaviour {
 			return true;
 		}
 
-		// When none is left, every mission of this continent and UNIVERSAL is reset and freed,
-		// then searched once more; false only if experience allows none.
+		// When none is left, every mission of this continent and UNIVERSAL that no other slot holds
+		// is reset and freed, then searched once more; false only if experience allows none.
 		missionsDatabase.ForEach( mItem => {
-			if ((int)mItem.continent == SavesController.me.currentContinent ||
-				mItem.continent == CONTINENT_TYPE.UNIVERSAL) {
+			if (((int)mItem.continent == SavesController.me.currentContinent ||
+				mItem.continent == CONTINENT_TYPE.UNIVERSAL) && !activeMissionsInd.Where((m, j) => j != i).Contains(missionsDatabase.IndexOf(mItem))) {
 				mItem.alreadyCollected = 0;
 				mItem.eventType = mItem.reservedType;
 				mItem.isDisabled = false;
@@ -174,8 +172,7 @@ public class MissionsController : MonoBehaviour {
 		List<MissionItem> disabledMissions = missionsDatabase.FindAll(obj => obj.isDisabled);
 		disabledMissionsInd = disabledMissions.Select(obj => missionsDatabase.IndexOf(obj)).ToArray();
 
-		// With no disabled missions the old "_all" key is not overwritten, so a previous list
-		// stays saved.
+		// With no disabled missions the "_all" key is saved empty.
 		if (disabledMissionsInd.Length > 0) {
 			missionIndices	= disabledMissionsInd[0].ToString();
 			for (var i = 1; i < disabledMissionsInd.Length; i++) {
@@ -183,7 +180,8 @@ public class MissionsController : MonoBehaviour {
 				missionIndices +=disabledMissionsInd[i];
 			}
 			PlayerPrefs.SetString("_MissionsController_all",missionIndices);
-		}
+		} else
+			PlayerPrefs.SetString("_MissionsController_all",string.Empty);
 	}
 
 	/// <summary>

@@ -121,6 +121,22 @@ public class MarketTests
 		Assert.Equal(10f, SavesController.me.bonusItems[1]);
 	}
 
+	[Fact]
+	public void TheMarketClosesOnTheResultsWhenNoAnimalOrLevelIsLeft()
+	{
+		// The first continent's animals all beaten: none is left to unlock there.
+		TestGame.Start();
+		for (int i = 0; i <= 6; i++) SavesController.me.animals[i] = 1;
+		for (int n = 0; n < 2; n++)
+		{
+			TestGame.Type("load continent_0_lvl_3", "wait 60", "send GameMenu_Controller ShowMarket", "wait 1", "send GameMenu_Controller HideMarket", "wait 1");
+			Assert.False(GameMenu_Controller.me.PanelMarket.active);
+			// Then every animal beaten and every level's experience: no next level.
+			for (int i = 0; i < SavesController.me.animals.Length; i++) SavesController.me.animals[i] = 1;
+			SavesController.me.expCount = 45;
+		}
+	}
+
 	// Rules.
 
 	[Fact]

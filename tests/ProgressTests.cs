@@ -117,10 +117,14 @@ public class ProgressTests
 		Missions.LoadNextMission(0);
 		Assert.Equal("catch a chicken", Missions.activeMissions[0].description);
 
-		// Back to no experience, every first-continent mission open to it is taken: they start over.
+		// Back to no experience, every first-continent mission open to it is taken: they start over,
+		// but for those the other slots hold.
 		SavesController.me.expCount = 0;
+		Missions.activeMissions[1].alreadyCollected = 7;
 		Assert.True(Missions.LoadNextMission(0));
 		Assert.Equal(0, Missions.activeMissionsInd[0]);
+		Assert.Equal(7, Missions.activeMissions[1].alreadyCollected);
+		Assert.True(Missions.missionsDatabase[2].isDisabled);
 		Assert.Equal(MISSION_EVENT_TYPE.JUMP_OVER_FENCE, fences.eventType);
 		Assert.Equal(0, fences.alreadyCollected);
 		Assert.False(Missions.missionsDatabase[6].isDisabled);
@@ -178,6 +182,15 @@ public class ProgressTests
 			Assert.Contains("label PanelMissions.mLabels0: collect a nitro", shown);
 			Assert.Contains("label PanelMissions.mLabels2: run 500 m, / (460 to go)", shown);
 			Assert.True(Active("PanelMissions", "Checkmark0"));
+
+			// On the second continent an empty slot draws that continent's mission.
+			SavesController.me.currentContinent = 1;
+			SavesController.me.SaveSettings();
+			PlayerPrefs.SetString("_MissionsController_active", "-1,11,2");
+			PlayerPrefs.SetString("_MissionsController_progr", "-1,0,40");
+			PlayerPrefs.Save();
+			TestGame.Start(file);
+			Assert.Equal(new[] { 12, 11, 2 }, Missions.activeMissionsInd);
 		}
 		finally
 		{
