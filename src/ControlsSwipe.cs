@@ -16,6 +16,7 @@ public class ControlsSwipe : MonoBehaviour {
 	private float hh, vv;
 	private bool tapped;
 	private float nextTime;
+	private bool pressOnUI;
 	[SerializeField]
 	private bool enabledT;
 	
@@ -43,16 +44,17 @@ public class ControlsSwipe : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if (Input.GetMouseButtonDown(0)) {
-			// Presses whose ray hits layer mask 512 (layer 9) within 40 units are ignored, so
-			// startPos keeps the previous gesture's value.
-			if (!Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), 40, 512)){
+			// Presses whose ray hits layer mask 512 (layer 9) within 40 units are on the UI: their
+			// hold and release are ignored too.
+			pressOnUI = Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), 40, 512);
+			if (!pressOnUI){
 				startPos = Input.mousePosition;
 				tapped = false;
 				nextTime = Time.realtimeSinceStartup + TapTime;
 			}
 		}
 		
-		if (Input.GetMouseButtonUp(0)) {
+		if (Input.GetMouseButtonUp(0) && !pressOnUI) {
 			endPos = Input.mousePosition;
 			// Drags longer than SwipeOffset (20 pixels) count as swipes, shorter releases as taps.
 			if ((startPos - endPos).magnitude > SwipeOffset) {
@@ -65,7 +67,7 @@ public class ControlsSwipe : MonoBehaviour {
 		
 		// A press held still past TapTime jumps before release; tapped then stops the release from
 		// jumping again.
-		if (Input.GetMouseButton(0) && Time.realtimeSinceStartup > nextTime && !tapped) {
+		if (Input.GetMouseButton(0) && Time.realtimeSinceStartup > nextTime && !tapped && !pressOnUI) {
 			if ((startPos - (Vector2)Input.mousePosition).magnitude < SwipeOffset) {
 				tapped = true;
 				_player.StartJump();

@@ -599,7 +599,7 @@ public class PlayerController : MonoBehaviour
     {
         if (dableCoinsTimeLeft > 0)
         {
-            GameMenu_Controller.me.BonusIcons[0].fillAmount = dableCoinsTimeLeft / dableCoinsTime;
+            if (playerType == CHARACTER_TYPE.PLAYER) GameMenu_Controller.me.BonusIcons[0].fillAmount = dableCoinsTimeLeft / dableCoinsTime;
             dableCoinsTimeLeft -= Time.deltaTime;
             if (dableCoinsTimeLeft <= 0)
             {
@@ -611,7 +611,7 @@ public class PlayerController : MonoBehaviour
         }
         if (chikenProtectorTimeLeft > 0)
         {
-            GameMenu_Controller.me.BonusIcons[1].fillAmount = chikenProtectorTimeLeft / chikenProtectorTime;
+            if (playerType == CHARACTER_TYPE.PLAYER) GameMenu_Controller.me.BonusIcons[1].fillAmount = chikenProtectorTimeLeft / chikenProtectorTime;
             chikenProtectorTimeLeft -= Time.deltaTime;
             if (chikenProtectorTimeLeft <= 0)
             {
@@ -624,7 +624,7 @@ public class PlayerController : MonoBehaviour
         }
         if (jumpDoubleTimeLeft > 0)
         {
-            GameMenu_Controller.me.BonusIcons[2].fillAmount = jumpDoubleTimeLeft / jumpDoubleTime;
+            if (playerType == CHARACTER_TYPE.PLAYER) GameMenu_Controller.me.BonusIcons[2].fillAmount = jumpDoubleTimeLeft / jumpDoubleTime;
             jumpDoubleTimeLeft -= Time.deltaTime;
             if (jumpDoubleTimeLeft <= 0)
             {
@@ -946,12 +946,13 @@ public class PlayerController : MonoBehaviour
     public void SetHoleStatus(bool on, GameObject holeGO = null)
     {
         holeColliderGO = holeGO;
+        // A hole entered in the air waits for the landing; FallIntoHole clears the flag once the
+        // fall starts.
+        uponTheHole = on;
         if (on)
         {
             StartCoroutine(FallIntoHole());
-            uponTheHole = false;
         }
-        uponTheHole = on;
     }
 
     public void OnExitFromAllColliders()
@@ -1294,6 +1295,7 @@ public class PlayerController : MonoBehaviour
                 particles.Play();
                 acceleration = currPlayerInfo.acceleration;
                 accelerationMin = currPlayerInfo.accelerationMin;
+                speedDamper = defaultDamper;
                 currStrong = currPlayerInfo.strong;
                 StartCoroutine("Blink");
                 yield return new WaitForSeconds(2);
@@ -1315,6 +1317,7 @@ public class PlayerController : MonoBehaviour
         // A hole only catches a grounded racer before the finish and without nitro.
         if (!isFinish && (currAirState == AIR_STATE.GROUNDED) && (currEngineState != ENGINE_STATE.NITRO))
         {
+            uponTheHole = false;
             if (holeColliderGO != null)
             {
                 holeColliderGO.SendMessage("OnPlayerTouch");
@@ -1356,6 +1359,7 @@ public class PlayerController : MonoBehaviour
             
             acceleration = currPlayerInfo.acceleration;
             accelerationMin = currPlayerInfo.accelerationMin;
+            speedDamper = defaultDamper;
             currStrong = currPlayerInfo.strong;
             skinnedMR.enabled = true;
             StartCoroutine("Blink");
@@ -1415,6 +1419,7 @@ public class PlayerController : MonoBehaviour
 
             acceleration = currPlayerInfo.acceleration;
             accelerationMin = currPlayerInfo.accelerationMin;
+            speedDamper = defaultDamper;
             currStrong = currPlayerInfo.strong;
             skinnedMR.enabled = true;
             StartCoroutine("Blink");
@@ -1659,16 +1664,15 @@ public class PlayerController : MonoBehaviour
 
             case AIR_STATE.FALLING:
                 value = currPlayerInfo.FallCurve.Evaluate(timeSinceJump) * currPlayerInfo.FallValue;
-                // Jumps advance by frame time, but falls use the fixed step while running in
-                // Update, so a remote fall speed depends on frame rate.
-                _localPosition.y -= value * Time.fixedDeltaTime;
+                // Like jumps, falls advance by frame time here, as this runs in Update.
+                _localPosition.y -= value * Time.deltaTime;
                 if (currHealthState == HEALTH_STATE.CRASH)
                 {
                     Vector3 fallPos = fallingClone.transform.position;
                     fallPos.y = transform.position.y;
                     fallingClone.transform.position = fallPos;
                 }
-                timeSinceJump += Time.fixedDeltaTime;
+                timeSinceJump += Time.deltaTime;
                 break;
         }
         if (_localPosition.y < currBarierHeigth)

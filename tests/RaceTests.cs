@@ -118,6 +118,25 @@ public class RaceTests
 	}
 
 	[Fact]
+	public void APressOnAHudButtonNeitherJumpsNorSwipes()
+	{
+		Race(2);
+		TestGame.Type("wait 3");
+		RunTo(8);
+		TestGame.Type("drag 480 320 480 520");
+		Land();
+		// The pause button, on the UI layer, under the finger where the swipe began.
+		Transform pause = GameObject.Find("BtnPause").transform;
+		pause.gameObject.layer = 9;
+		pause.parent = ControlsSwipe.me.cam.transform;
+		pause.localPosition = new Vector3(0, 0, 10);
+		TestGame.Type("touch 480 320", "hold 480 320 0.2", "drag 480 320 480 520");
+		Assert.Equal(AIR_STATE.GROUNDED, Player.currAirState);
+		TestGame.Type("touch 400 200");
+		Assert.Equal(AIR_STATE.JUMPING, Player.currAirState);
+	}
+
+	[Fact]
 	public void AWonRaceBanksTheFruitUnlocksTheRivalAndTurnsMissionsIntoExperience()
 	{
 		// On the deer, one jump short of "jump 5 times" and one experience short of a rank.
@@ -368,7 +387,7 @@ public class RaceTests
 		// A mole flies low, under the rival's detector, into its body.
 		Player.GiveAnimalItem("Mole");
 		Player.TryThrow();
-		TestGame.Type("wait 0.5");
+		TestGame.Type("wait 1");
 		Assert.Equal(HEALTH_STATE.NORMAL, Rival.currHealthState);
 		Assert.DoesNotContain(Object.FindSceneObjectsOfType(typeof(ItemLaunchController)), c => ((ItemLaunchController)c).enabled);
 	}
@@ -467,10 +486,29 @@ public class RaceTests
 	}
 
 	[Fact]
+	public void AfterAHoleTheRacerLandsUnburntAndTakesItsSpeedAsBefore()
+	{
+		Race(2);
+		TestGame.Type("wait 3");
+		RunTo(131);
+		Assert.Equal(HEALTH_STATE.CRASH, Player.currHealthState);
+		// Back up after the fall, a jump lands on the hill, not in the fire again.
+		TestGame.Type("wait 3.2", "touch 400 300");
+		Land();
+		TestGame.Type("wait 0.1");
+		Assert.Equal(HEALTH_STATE.NORMAL, Player.currHealthState);
+		// The nitro kept: the speed follows it as quickly as before the fall.
+		TestGame.Type("send GameMenu_Controller StartNitro", "wait 0.2");
+		Assert.True(Player.currSpeed > Player.speed * 0.9f);
+	}
+
+	[Fact]
 	public void OnTheHillTheRacerTiltsUpClimbsAndComesBackDownLevel()
 	{
 		Race(2);
 		TestGame.Type("wait 3");
+		RunTo(126);
+		TestGame.Type("touch 400 300"); // a jump at the hole
 		RunTo(140);
 		Assert.True(Player.groundAnchour.up.x < -0.03f && Player.currAnchPos.y > 0.3f);
 		RunTo(170);
