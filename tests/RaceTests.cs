@@ -266,9 +266,8 @@ public class RaceTests
 	public void WithTheTutorialDoneAChickenThrownOnTheFirstLevelGetsNoTutorialText()
 	{
 		Race(1);
-		TestGame.Type("wait 3");
-		RunTo(146);
-		for (int i = 0; i < 60 && GameObject.Find("Button_Chicken") == null; i++) TestGame.Type("drag 300 500 300 300");
+		TestGame.Type("wait 5");
+		Player.GiveAnimalItem("Chicken");
 		TestGame.Type("send GameMenu_Controller ThrowChicken", "wait 0.2");
 		Assert.NotNull(GameObject.Find("Chicken(Clone)"));
 		Assert.Null(GameObject.Find("PopupWellDone"));
