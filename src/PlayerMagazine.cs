@@ -100,8 +100,8 @@ public class PlayerMagazine : MonoBehaviour
 
         using(MemoryStream tmpStream = new MemoryStream())
         {
-            byte[] data1 = System.Text.Encoding.UTF8.GetBytes(bones);
-            tmpStream.Write(data1, 0, data1.Length);
+            byte[] bonesBytes = System.Text.Encoding.UTF8.GetBytes(bones);
+            tmpStream.Write(bonesBytes, 0, bonesBytes.Length);
             tmpStream.Flush();
             // The stream is rewound so the reader starts at the written bytes.
             tmpStream.Position = 0;
@@ -111,8 +111,8 @@ public class PlayerMagazine : MonoBehaviour
 
         using(MemoryStream tmpStream = new MemoryStream())
         {
-            byte[] data1 = System.Text.Encoding.UTF8.GetBytes(textures);
-            tmpStream.Write(data1, 0, data1.Length);
+            byte[] texturesBytes = System.Text.Encoding.UTF8.GetBytes(textures);
+            tmpStream.Write(texturesBytes, 0, texturesBytes.Length);
             tmpStream.Flush();
             tmpStream.Position = 0;
 
@@ -121,8 +121,8 @@ public class PlayerMagazine : MonoBehaviour
 
         using(MemoryStream tmpStream = new MemoryStream())
         {
-            byte[] data1 = System.Text.Encoding.UTF8.GetBytes(atlases);
-            tmpStream.Write(data1, 0, data1.Length);
+            byte[] atlasesBytes = System.Text.Encoding.UTF8.GetBytes(atlases);
+            tmpStream.Write(atlasesBytes, 0, atlasesBytes.Length);
             tmpStream.Flush();
             tmpStream.Position = 0;
 
@@ -160,22 +160,22 @@ public class PlayerMagazine : MonoBehaviour
         using(System.IO.MemoryStream stream = new System.IO.MemoryStream())
         {
             szer.Serialize(stream, bones);
-            string json_toWrite = System.Text.Encoding.UTF8.GetString(stream.ToArray());
-            PlayerPrefs.SetString("wear_bones", json_toWrite);
+            string xml_toWrite = System.Text.Encoding.UTF8.GetString(stream.ToArray());
+            PlayerPrefs.SetString("wear_bones", xml_toWrite);
         }
 
         using(System.IO.MemoryStream stream = new System.IO.MemoryStream())
         {
             szer.Serialize(stream, textures);
-            string json_toWrite = System.Text.Encoding.UTF8.GetString(stream.ToArray());
-            PlayerPrefs.SetString("wear_textures", json_toWrite);
+            string xml_toWrite = System.Text.Encoding.UTF8.GetString(stream.ToArray());
+            PlayerPrefs.SetString("wear_textures", xml_toWrite);
         }
 
         using(System.IO.MemoryStream stream = new System.IO.MemoryStream())
         {
             szer.Serialize(stream, atlases);
-            string json_toWrite = System.Text.Encoding.UTF8.GetString(stream.ToArray());
-            PlayerPrefs.SetString("wear_atlases", json_toWrite);
+            string xml_toWrite = System.Text.Encoding.UTF8.GetString(stream.ToArray());
+            PlayerPrefs.SetString("wear_atlases", xml_toWrite);
         }
 
         PlayerPrefs.Save();
