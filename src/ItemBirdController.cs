@@ -18,7 +18,7 @@ public class ItemBirdController : MonoBehaviour
     {
         // Only layer-15 colliders are hit, after which the bird hides and stops colliding while
         // its particles play.
-        if (other.gameObject.layer==15)
+        if (other.gameObject.layer==GameObjectLayers.Player)
         {
             other.SendMessage("HitFromBird");
             renderer.enabled = collider.enabled = false;
