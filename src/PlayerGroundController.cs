@@ -59,7 +59,7 @@ public class PlayerGroundController : MonoBehaviour
 							MissionsController.me.InvokeEvent(MISSION_EVENT_TYPE.JUMP_OVER_FENCE, 1);
 							// A null or destroyed caller converts to false, so the listener is
 							// optional.
-							if ((bool)caller)
+							if (caller)
 							{
 								caller.SendMessage("JUMP_OVER_FENCE", SendMessageOptions.DontRequireReceiver);
 							}
@@ -67,7 +67,7 @@ public class PlayerGroundController : MonoBehaviour
 						else
 						{
 							MissionsController.me.InvokeEvent(MISSION_EVENT_TYPE.JUMP_OVER_TRACTOR, 1);
-							if ((bool)caller)
+							if (caller)
 							{
 								caller.SendMessage("JUMP_OVER_TRACTOR", SendMessageOptions.DontRequireReceiver);
 							}
@@ -75,7 +75,7 @@ public class PlayerGroundController : MonoBehaviour
 						break;
 					case 10:
 						MissionsController.me.InvokeEvent(MISSION_EVENT_TYPE.JUMP_OVER_DIRT, 1);
-						if ((bool)caller)
+						if (caller)
 						{
 							caller.SendMessage("JUMP_OVER_DIRT", SendMessageOptions.DontRequireReceiver);
 						}
