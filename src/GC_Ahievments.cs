@@ -88,15 +88,15 @@ public class GC_Ahievments : MonoBehaviour {
 
 
 		// One int per item, in list order; this order is what the load relies on.
-		int[] toSerializeAchivApproved = AchievmentItems.Select(item=>{return item.alreadyCollected;}).ToArray();
+		int[] progress = AchievmentItems.Select(item=>{return item.alreadyCollected;}).ToArray();
 
-		var xmlSerializerApprovedEmpl = new XmlSerializer(typeof(int[]));
+		var xmlSerializer = new XmlSerializer(typeof(int[]));
 
-		using (var textWritePointsStreamApprovedEmpl = new System.IO.MemoryStream())
+		using (var stream = new System.IO.MemoryStream())
 		{
 
-			xmlSerializerApprovedEmpl.Serialize(textWritePointsStreamApprovedEmpl, toSerializeAchivApproved);
-			string xmlz = Encoding.UTF8.GetString(textWritePointsStreamApprovedEmpl.ToArray());
+			xmlSerializer.Serialize(stream, progress);
+			string xmlz = Encoding.UTF8.GetString(stream.ToArray());
 
 			PlayerPrefs.SetString("Ahievments",xmlz );
 		}
@@ -111,18 +111,18 @@ public class GC_Ahievments : MonoBehaviour {
 		if(PlayerPrefs.GetString("Ahievments") != string.Empty){
 			var xmlSerializerAchivements = new XmlSerializer(typeof(int[]));
 
-			int[] enrollmentFriendPointsRecords;
+			int[] savedProgress;
 
-			using (var textReaderShoppingEnroll = new System.IO.MemoryStream())
+			using (var stream = new System.IO.MemoryStream())
 			{
 				
 				
 				byte[] byteArray = Encoding.UTF8.GetBytes(PlayerPrefs.GetString("Ahievments"));
-				textReaderShoppingEnroll.Write(byteArray,0,byteArray.Length);
-				textReaderShoppingEnroll.Flush();
-				textReaderShoppingEnroll.Position = 0;
+				stream.Write(byteArray,0,byteArray.Length);
+				stream.Flush();
+				stream.Position = 0;
 
-				enrollmentFriendPointsRecords = (int[])xmlSerializerAchivements.Deserialize(textReaderShoppingEnroll);
+				savedProgress = (int[])xmlSerializerAchivements.Deserialize(stream);
 
 
 
@@ -132,8 +132,8 @@ public class GC_Ahievments : MonoBehaviour {
 
 			// Saved values are matched to items by position, so reordering or removing list
 			// entries shifts progress onto the wrong achievements; values past the list are skipped.
-			for(int i=0; i<enrollmentFriendPointsRecords.Length && i<AchievmentItems.Count; i++){
-				AchievmentItems[i].alreadyCollected = enrollmentFriendPointsRecords[i];
+			for(int i=0; i<savedProgress.Length && i<AchievmentItems.Count; i++){
+				AchievmentItems[i].alreadyCollected = savedProgress[i];
 
 				if(AchievmentItems[i].alreadyCollected>=AchievmentItems[i].count){
 					GameCenterBinding.reportAchievement(AchievmentItems[i].Achi_identifier, 100);
