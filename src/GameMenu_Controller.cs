@@ -663,7 +663,7 @@ public class GameMenu_Controller : MonoBehaviour
                         multiplayers[i].nameLight.gameObject.active = false;
                     }
                     
-                    float s1 = MultiplayerController.instance.fclients[i].timeInRace;
+                    float timeInRace = MultiplayerController.instance.fclients[i].timeInRace;
                     // A DateTime is used only to format the time. Only minutes, seconds and
                     // milliseconds carry over, so hours drop out. For example, 75.5 s shows as
                     // "1:15,50". From 10 minutes on, two minute digits are used.
@@ -677,7 +677,7 @@ public class GameMenu_Controller : MonoBehaviour
                     {
                         multiplayers[i].receTime.text = time.ToString("m:ss,ff");
                     }
-                    Debug.Log("Time in race: " + s1 + " time " + time.ToString("mm:ss:ff"));
+                    Debug.Log("Time in race: " + timeInRace + " time " + time.ToString("mm:ss:ff"));
                 }
                 else
                 {
