@@ -74,7 +74,7 @@ public class GUI_Map : MonoBehaviour {
 
                 // targetPos is in root-local coordinates and is converted through the root
                 // transform into world space for iTween.
-                iTween.MoveTo(_transform.gameObject, iTween.Hash("position", base.transform.root.TransformPoint(targetPos), "easeType", "easeInOutSine", "loopType", "none", "time", 0.5));
+                iTween.MoveTo(_transform.gameObject, iTween.Hash("position", transform.root.TransformPoint(targetPos), "easeType", "easeInOutSine", "loopType", "none", "time", 0.5));
                 iTween.ScaleTo(_transform.gameObject, iTween.Hash("scale", targetScale, "easeType", "easeInOutSine", "loopType", "none", "time", 0.5));
             }
             // Set on every press, so a third quick press toggles the zoom again.
@@ -117,7 +117,7 @@ public class GUI_Map : MonoBehaviour {
             else {
                 targetPos = Continents[curContinent];
             }
-            iTween.MoveTo(_transform.gameObject, iTween.Hash("position", base.transform.root.TransformPoint(targetPos), "easeType", "easeInOutSine", "loopType", "none", "time", 0.5));
+            iTween.MoveTo(_transform.gameObject, iTween.Hash("position", transform.root.TransformPoint(targetPos), "easeType", "easeInOutSine", "loopType", "none", "time", 0.5));
         }
     }
 
@@ -129,7 +129,7 @@ public class GUI_Map : MonoBehaviour {
             targetPos = Vector3.zero;
         }
 
-        iTween.MoveTo(_transform.gameObject, iTween.Hash("position", base.transform.root.TransformPoint(targetPos), "easeType", "easeInOutSine", "loopType", "none", "time", 0.2));
+        iTween.MoveTo(_transform.gameObject, iTween.Hash("position", transform.root.TransformPoint(targetPos), "easeType", "easeInOutSine", "loopType", "none", "time", 0.2));
         
         this.enabled = true;
     }
