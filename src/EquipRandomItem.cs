@@ -23,13 +23,13 @@ public class EquipRandomItem : MonoBehaviour
 		int numRarity = 12;
 
 		// Generate a random index
-		int layerIndex = Random.Range(0, items.Count);
+		int index = Random.Range(0, items.Count);
 
 		// Retrieve the item
-		InvBaseItem baseItem = items[layerIndex];
+		InvBaseItem baseItem = items[index];
 
 		// Create a new item with a random rarity and item level
-		InvGameItem newItem = new InvGameItem(layerIndex, baseItem);
+		InvGameItem newItem = new InvGameItem(index, baseItem);
 		// The list index also serves as the new item's ID, and quality is 0 to 11 because the int
 		// upper bound is exclusive.
 		newItem.quality = (InvGameItem.Quality)Random.Range(0, numRarity);
