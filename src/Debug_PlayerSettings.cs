@@ -50,7 +50,7 @@ public class Debug_PlayerSettings : MonoBehaviour {
         label_MinSpeed.text = cur_minSpeed.ToString();
         label_MaxSpeed.text = cur_maxSpeed.ToString();
 
-        float a = ((float)acc_min + slider_Acc.sliderValue/ acc_delta);
+        float a = (acc_min + slider_Acc.sliderValue/ acc_delta);
         // b is the first decimal digit: a = 7.38 gives 73 - 70 = 3, the label "7,3" and cur_acc
         // 7.3.
         float b = (Mathf.Floor(a*10) - Mathf.Floor(a)*10);
@@ -58,7 +58,7 @@ public class Debug_PlayerSettings : MonoBehaviour {
 
         label_Acc.text = Mathf.Floor(a).ToString()+","+b.ToString();
 
-        a = ((float)acc_min + slider_AccMin.sliderValue / acc_delta);
+        a = (acc_min + slider_AccMin.sliderValue / acc_delta);
         b = (Mathf.Floor(a * 10) - Mathf.Floor(a) * 10);
         cur_accMin = (Mathf.Floor(a*10)/10);
 
