@@ -33,7 +33,7 @@ public class SoundController : MonoBehaviour
         Channel = new AudioSource[AudioSourcesCount];
         for (int i = 0; i < AudioSourcesCount; i++)
         {
-            Channel[i] = (AudioSource)gameObject.AddComponent<AudioSource>();
+            Channel[i] = gameObject.AddComponent<AudioSource>();
         }
     }
 
